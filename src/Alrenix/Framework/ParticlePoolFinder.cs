@@ -1,0 +1,32 @@
+/*
+ * Finds the particle pool named particleName through ParticlePoolManager and spawns from it when
+ * asked.
+ */
+using UnityEngine;
+using Alrenix.Framework.Utility;
+
+namespace Alrenix.Framework
+{
+    public class ParticlePoolFinder : MonoBehaviour
+    {
+        [HideInInspector]
+        public string particleName;
+        ObjectPool particlePool;
+
+        void Start()
+        {
+            particlePool = Singleton<ParticlePoolManager>.Instance.GetParticlePool(particleName);
+        }
+
+        public void Spawn(GameObject posToSpawn)
+        {
+            // The manager fills its list gradually, so the lookup in Start can come back null; the
+            // lookup is retried here before use.
+            if(particlePool == null)
+            {
+                particlePool = Singleton<ParticlePoolManager>.Instance.GetParticlePool(particleName);
+            }
+            particlePool.SpawnObjectAt(posToSpawn);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Alrenix.Framework.Rewards
+{
+    public class RewardEvent
+    {
+        public const string OnRewardEarned = "Reward";
+    }
+}

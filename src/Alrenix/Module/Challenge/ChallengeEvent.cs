@@ -1,0 +1,7 @@
+namespace Alrenix.Module.Challenge
+{
+  public class ChallengeEvent
+  {
+    public const string OnChallengeRewardEarned = "ChallengeRewardEarned";
+  }
+}
