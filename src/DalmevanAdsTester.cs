@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Dalmevan.Sauce.Internal.Ads;
+using Dalmevan.Sauce.Internal.Ads.MopubMediation;
 
 public class DalmevanAdsTester : MonoBehaviour
 {
@@ -201,11 +202,10 @@ public class DalmevanAdsTester : MonoBehaviour
             inst.transform.SetParent(_adsContainer, false);
 
             // An empty unit string gives null, which SetAds turns into a disabled button; every ad
-            // is built with the same first argument "Mopub", so the rows differ only by unit
-            // string.
-            var banner = testAdUnit.Value.BannerAdUnit.Equals(string.Empty) ? null : new BannerAd("Mopub", testAdUnit.Value.BannerAdUnit);
-            var inter = testAdUnit.Value.InterstitialAdUnit.Equals(string.Empty) ? null : new InterstitialAd("Mopub", testAdUnit.Value.InterstitialAdUnit, true);
-            var video = testAdUnit.Value.RewardedVideoAdUnit.Equals(string.Empty) ? null : new RewardedVideoAd("Mopub", testAdUnit.Value.RewardedVideoAdUnit, true);
+            // is a MoPub one, so the rows differ only by unit string.
+            var banner = testAdUnit.Value.BannerAdUnit.Equals(string.Empty) ? null : new MopubBanner(testAdUnit.Value.BannerAdUnit);
+            var inter = testAdUnit.Value.InterstitialAdUnit.Equals(string.Empty) ? null : new MopubInterstitial(testAdUnit.Value.InterstitialAdUnit, true);
+            var video = testAdUnit.Value.RewardedVideoAdUnit.Equals(string.Empty) ? null : new MopubRewardedVideo(testAdUnit.Value.RewardedVideoAdUnit, true);
 
             inst.SetAds(
                 testAdUnit.Key,

@@ -463,9 +463,9 @@ namespace Alrenix.Framework {
 
 			// Wait for the animation
 			while (curDelay < overrideDelay) {
-				curDelay += Time.fixedDeltaTime;
+				yield return null;
 
-				yield return waitForSeconds;
+				curDelay += Time.deltaTime;
 			}
 
 			StartAnimating(isBackwards, wrapper);
@@ -485,7 +485,7 @@ namespace Alrenix.Framework {
 
 			// Callback for starting the animation
 			if (wrapper.OnStarted != null) {
-				wrapper.OnStarted();
+				wrapper.OnStarted.Invoke();
 			}
 
 			switch (wrapper.animationType) {
@@ -640,7 +640,10 @@ namespace Alrenix.Framework {
 		/// Stops the animation so that the animation stops.
 		/// </summary>
 		public bool StopAnimation(AlrenixAnimationWrapper wrapper = null) {
-			animationWrapper.isDone = true;
+			if (wrapper == null) {
+				wrapper = animationWrapper;
+			}
+			wrapper.isDone = true;
 
 			bool returnValue = false;
 
@@ -652,14 +655,21 @@ namespace Alrenix.Framework {
 			}
 
 			// Stop the physics force when animating with a rigidbody force.
-			if (animationWrapper.animationType.Equals(AnimationType.Position) &&
-				animationWrapper.animationPositionType.Equals(AnimationPositionType.Force)) {
-				animationWrapper.rigid.velocity = new Vector3(0, 0, 0);
+			if (wrapper.animationType.Equals(AnimationType.Position) &&
+				wrapper.animationPositionType.Equals(AnimationPositionType.Force)) {
+				wrapper.rigid.velocity = new Vector3(0, 0, 0);
 			}
 
 			returnValue = true;
 
 			return returnValue;
+		}
+
+		/// <summary>
+		/// The length of the animation, with or without its start delay.
+		/// </summary>
+		public float TotalDuration(bool withDelay) {
+			return animationWrapper.duration + (withDelay ? animationWrapper.startDelay : 0);
 		}
 
 		/// <summary>
@@ -698,7 +708,7 @@ namespace Alrenix.Framework {
 
 			// Callback for finishing the animation
 			if (wrapper.OnFinished != null) {
-				wrapper.OnFinished();
+				wrapper.OnFinished.Invoke();
 			}
 		}
 		#endregion Public stop and finish methods.

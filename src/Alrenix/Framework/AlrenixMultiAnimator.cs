@@ -94,7 +94,7 @@ namespace Alrenix.Framework
                 // The start methods differ only in the arguments to DOAnimate. Animate passes
                 // (true, false), AnimateWithoutDelay (false, false), AnimateBackwards (true, true)
                 // and AnimateBackwardsWithoutDelay (false, true). AnimateBackwardsWithNewDelay
-                // passes (false, false) together with its delay and true.
+                // passes (true, true) together with its delay and true.
                 animator.DOAnimate(true, true, 0, false, animation);
             }
             else
@@ -206,7 +206,7 @@ namespace Alrenix.Framework
             {
                 AlrenixAnimationWrapper animation = GetAnimation(objectToLerp);
                 // The delay is passed through as given, including zero or negative values.
-                animator.DOAnimate(false, false, delay, true, animation);
+                animator.DOAnimate(true, true, delay, true, animation);
             }
             else
             {

@@ -66,10 +66,8 @@ namespace Alrenix.Framework
             float from = isOn ? (float)valueVolumeOff : (float)valueVolumeOn;
             float to = isOn ? (float)valueVolumeOn : (float)valueVolumeOff;
 
-            Timing.KillCoroutines("VolumeFade");
-            // The tag is the same for every instance, so starting a fade on any group cancels a
-            // fade still running on another.
-            Timing.RunCoroutine(FadeMixerVolume(from, to, fadeTransitionLength, mixerGroup.name + "Volume", mixerGroup), Segment.Update, "VolumeFade");
+            Timing.KillCoroutines("VolumeFade" + mixerGroup.name);
+            Timing.RunCoroutine(FadeMixerVolume(from, to, fadeTransitionLength, mixerGroup.name + "Volume", mixerGroup), Segment.Update, "VolumeFade" + mixerGroup.name);
         }
 
         IEnumerator<float> FadeMixerVolume(float from, float to, float duration, string volumeName, AudioMixerGroup mixer)

@@ -24,7 +24,8 @@ namespace Alrenix.Framework
         {
             for (int i = 0; i < transform.childCount; i++)
             {
-                particlePools.Add(transform.GetChild(i).GetComponent<ObjectPool>());
+                if (transform.GetChild(i).GetComponent<ObjectPool>() != null)
+                    particlePools.Add(transform.GetChild(i).GetComponent<ObjectPool>());
                 yield return Timing.WaitForSeconds(0.01f);
             }
         }

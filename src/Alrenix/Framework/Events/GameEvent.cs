@@ -184,7 +184,7 @@ namespace Alrenix.Framework.Events
         {
             Queue<GameEventArgs> tempQueue = new Queue<GameEventArgs>();
             int count = eventQueue.Count;
-            if (count > 1)
+            if (count > 0)
             {
                 // Moves every arg into a new queue, keeping their order with the newest last, and
                 // swaps that queue in, so the newest is returned without being removed.

@@ -17,8 +17,8 @@ namespace Alrenix.Framework.Menu {
         {
 			firstTime = true;
 			GameEventManager.Instance.Subscribe(StatManager.Instance.GetStatFromName(currencyStatName).GetStatEvent(), OnUpdateCurrencyText);
-			OnUpdateCurrencyText ();
 			currencyText.text = "0";
+			OnUpdateCurrencyText ();
 			Invoke ("DisableFirstTime", 5f);
         }
 

@@ -221,9 +221,10 @@ namespace Alrenix.Framework.Menu{
 
 		public float CalculateLongestDuration(AlrenixAnimation[] animations, bool withDelay)
 		{
-			currentDuration = 0;
+			longestDuration = 0;
 			for (int i = 0; i < animations.Length; i++)
 			{
+				currentDuration = 0;
 				if (animations[i] is AlrenixAnimator)
 				{
 					animator = ((AlrenixAnimator)animations[i]);

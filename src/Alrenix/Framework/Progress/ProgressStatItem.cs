@@ -22,7 +22,7 @@ namespace Alrenix.Framework.Progress
         {
             var val = StatManager.Instance.GetStatValue(StatName);
             if (val.type == StatValueEnum.INT)
-                val.SetValue(0);
+                Decimals = 0;
             StatText.text = val.ToString("N" + Decimals.ToString());
         }
     }

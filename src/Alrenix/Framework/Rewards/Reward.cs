@@ -94,13 +94,13 @@ namespace Alrenix.Framework.Rewards
         {
             if (roundTo == 0) // Avoid division by zero
             {
-                return UnityEngine.Random.Range(min, max);
+                return UnityEngine.Random.Range(min, max + 1);
             }
 
-            int roundMin = (int)Mathf.Round((float)min / roundTo + 0.5f);
-            int roundMax = (int)Mathf.Round((float)max / roundTo - 0.5f);
+            int roundMin = Mathf.CeilToInt((float)min / roundTo);
+            int roundMax = Mathf.FloorToInt((float)max / roundTo);
 
-            return UnityEngine.Random.Range(roundMin, roundMax) * roundTo;
+            return UnityEngine.Random.Range(roundMin, roundMax + 1) * roundTo;
         }
 
         int GetValueFromRange()
@@ -131,14 +131,15 @@ namespace Alrenix.Framework.Rewards
         public void GrantReward()
         {
             LastReward = this;
+            int value = GetValue();
 
-            GameEventManager.Instance.Notify("RewardTotal" + rewardType.RewardTypeString, new GameEventArgs(new object[] { intValue, 492876847 }));
+            GameEventManager.Instance.Notify("RewardTotal" + rewardType.RewardTypeString, new GameEventArgs(new object[] { value, 492876847 }));
 
             RewardType.GetRewardTypeFromName(GetRewardType()).GrantReward(this);
 
             try
             {
-                AnalyticsManager.RewardActivated(this, GetValue());
+                AnalyticsManager.RewardActivated(this, value);
             }
             catch (NullReferenceException)
             {

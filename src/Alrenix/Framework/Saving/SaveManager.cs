@@ -39,37 +39,39 @@ namespace Alrenix.Framework.Saving
 
         public static T Load<T>(string identifier)
         {
-            return saveController.Load<T>(identifier);
+            return saveController != null ? saveController.Load<T>(identifier) : default(T);
         }
 
         public static T[] LoadArray<T>(string identifier)
         {
-            return saveController.LoadArray<T>(identifier);
+            return saveController != null ? saveController.LoadArray<T>(identifier) : null;
         }
 
         public static T[,] Load2DArray<T>(string identifier)
         {
-            return saveController.Load2DArray<T>(identifier);
+            return saveController != null ? saveController.Load2DArray<T>(identifier) : null;
         }
 
         public static T[,,] Load3DArray<T>(string identifier)
         {
-            return saveController.Load3DArray<T>(identifier);
+            return saveController != null ? saveController.Load3DArray<T>(identifier) : null;
         }
 
         public static object LoadObject(string identifier)
         {
-            return saveController.LoadObject(identifier);
+            return saveController != null ? saveController.LoadObject(identifier) : null;
         }
 
         public static void Delete(string identifier)
         {
-            saveController.Delete(identifier);
+            if (saveController != null)
+                saveController.Delete(identifier);
         }
 
         public static void DeleteAll()
         {
-            saveController.DeleteAll();
+            if (saveController != null)
+                saveController.DeleteAll();
         }
 
         public static void DeleteAndStopSaving()

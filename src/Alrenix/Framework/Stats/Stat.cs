@@ -287,7 +287,7 @@ namespace Alrenix.Framework.Stats
 					{
 						statDate = DateTime.Now;
 					}
-					else if (DateTime.Now.DayOfYear != statDate.DayOfYear)
+					else if (DateTime.Now.Date != statDate.Date)
 					{
 						statDate = DateTime.Now;
 						values = new List<StatValue>();
@@ -368,6 +368,7 @@ namespace Alrenix.Framework.Stats
 
 				StatValue.Save(thisValue, thisStat.GetStatName() + "Value");
 				StatValue.Save(thisStat.GetStatAVG(), thisStat.GetStatName() + "AverageCount");
+				SaveManager.Save<DateTime>(thisDate, thisStat.GetStatName() + "Date");
 
                 StatValue[] thisValues = thisStat.GetStatValues().ToArray();
                 StatValue.SaveArray<object>(thisValues, thisStat.GetStatName() + "Values");
@@ -399,6 +400,7 @@ namespace Alrenix.Framework.Stats
 
                     StatValue.Save(thisValue, thisStat.GetStatName() + "Value");
                     StatValue.Save(thisStat.GetStatAVG(), thisStat.GetStatName() + "AverageCount");
+                    SaveManager.Save<DateTime>(thisDate, thisStat.GetStatName() + "Date");
 
 					StatValue[] thisValues = thisStat.GetStatValues().ToArray();
 					StatValue.SaveArray<object>(thisValues, thisStat.GetStatName() + "Values");
@@ -456,10 +458,12 @@ namespace Alrenix.Framework.Stats
 						LogString("StatManager: Added stat " + statName);
 						stats.Add(statName, thisStat);
 
+						SingletonClass<GameEventManager>.Instance.Unsubscribe(thisStat.GetStatEvent(), thisStat.OnEvent);
 						SingletonClass<GameEventManager>.Instance.Subscribe(thisStat.GetStatEvent(), thisStat.OnEvent);
 
 						if (thisStat.GetStatType() == StatType.Current || thisStat.GetStatType() == StatType.Total)
 						{
+							SingletonClass<GameEventManager>.Instance.Unsubscribe("Reward" + thisStat.GetStatName(), thisStat.CallEvent);
 							SingletonClass<GameEventManager>.Instance.Subscribe("Reward" + thisStat.GetStatName(), thisStat.CallEvent);
 						}
 
@@ -522,6 +526,7 @@ namespace Alrenix.Framework.Stats
 
 			StatValue avgCount = StatValue.Load<int>(stat.GetStatName() + "AverageCount");
 			stat.SetStatAVG(avgCount);
+			stat.SetStatDate(SaveManager.Load<DateTime>(stat.GetStatName() + "Date"));
 
 			if (stat.IsTemporary())
 			{

@@ -34,7 +34,7 @@ namespace Alrenix.Module.Challenge
       this.challengeViews = challengeViews;
       SetChallengeCounter(challengeModel.GetChallengeNumber() - 1);
       if(challengeViews == null || challengeViews.Length == 0){
-              this.challengeViews = new ChallengeView[] { new ChallengeDebugView() };
+              this.challengeViews = new ChallengeView[] { new GameObject("ChallengeDebugView").AddComponent<ChallengeDebugView>() };
       }
 
       GameEventManager.Instance.Subscribe(ChallengeEvents.onProgressChangedEvent, HandleProgressChangedEvent);
@@ -73,6 +73,7 @@ namespace Alrenix.Module.Challenge
       if (challengeManager.initFirstChallenge == true)
       {
         challengeTries = challengeManager.tryCounter;
+        challengeManager.initFirstChallenge = false;
       }
       else
       {
@@ -169,7 +170,7 @@ namespace Alrenix.Module.Challenge
         ChallengeView challengeView = challengeViews[i];
 
         if (!string.IsNullOrEmpty(challengeView.GetViewEnabledEvent()))
-          GameEventManager.Instance.Subscribe(challengeView.GetViewEnabledEvent(), new ToggleViewEnabledEventHandler().ExecuteEvent);
+          GameEventManager.Instance.Subscribe(challengeView.GetViewEnabledEvent(), new ToggleViewEnabledEventHandler(challengeView).ExecuteEvent);
 
         if (!string.IsNullOrEmpty(challengeView.GetSkipButtonEvent()))
           GameEventManager.Instance.Subscribe(challengeView.GetSkipButtonEvent(), new ToggleSkipButtonEventHandler(challengeView).ExecuteEvent);
@@ -205,9 +206,9 @@ namespace Alrenix.Module.Challenge
       string title = "Skip Challenge " + (challengeModel.GetChallengeNumber()).ToString();
       string description = GetChallengePrice().ToString() + " coins";
 
-      NPBinding.UI.ShowAlertDialogWithMultipleButtons(title, description, new string[]{ "Buy","Cancel"}, HandleSkipEventAlert);
-
       skipButton = args.GetArg(0) as GameObject;
+
+      NPBinding.UI.ShowAlertDialogWithMultipleButtons(title, description, new string[]{ "Buy","Cancel"}, HandleSkipEventAlert);
     }
 
     private void HandleSkipEventContinue()
@@ -228,6 +229,11 @@ namespace Alrenix.Module.Challenge
         ES2.Save(challengeManager.skipCounter, "MGTChallengeSkip");
         Debug.Log("Challenge Number : " + challengeNumber);
         challengeCompleted = challengeNumber;
+        if (challengeNumber >= challengeManager.GetChallengeTotal())
+        {
+          challengeManager.SetAllChallengesComplete(true);
+          challengeManager.SaveChallenge(challengeIndex + 1, challengeIteration, 0, 0, challengeNumber + 1);
+        }
         IntializeChallengeModel();
       }
     }
@@ -235,7 +241,7 @@ namespace Alrenix.Module.Challenge
     #region Go to specific challenge
     public void HandleGoToChallenge(int id, int iteration, bool savePreviousChallenge = true)
     {
-      int challengeNumber = id;
+      int challengeNumber = id + 1;
       int challengeIndex = id;
       int challengeIteration = iteration;
       if(savePreviousChallenge)

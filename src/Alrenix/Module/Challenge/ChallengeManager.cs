@@ -81,7 +81,7 @@ namespace Alrenix.Module.Challenge
 
       ChallengeView[] challengeViews = FindObjectsOfType<ChallengeView>();
       challengeController = new ChallengeController(LoadChallenge(), challengeViews);
-      if (challengeController.GetCurrentModel().GetChallengeData().name.Equals("Challenge19") && !ES2.Exists("HardcodedFixForChallenge19SaveKey"))
+      if (challengeController.GetCurrentModel().GetChallengeData() != null && challengeController.GetCurrentModel().GetChallengeData().name.Equals("Challenge19") && !ES2.Exists("HardcodedFixForChallenge19SaveKey"))
       {
         challengeController.HandleGoToChallenge(
           challengeController.GetCurrentModel().GetChallengeIndex(),
@@ -135,7 +135,7 @@ namespace Alrenix.Module.Challenge
       {
         Singleton<ChallengeManager>.Instance.SetAllChallengesComplete(true);
       }      
-      return GetNewChallengeModel(challengeIndex, challengeIteration, challengeNumber, 0, challengeProgress);
+      return GetNewChallengeModel(challengeIndex, challengeIteration, challengeNumber, challengeDynamicValue, challengeProgress);
     }
             
     public Vector3 GetPreviousXYZ_Values()

@@ -50,6 +50,7 @@ namespace Alrenix.Module.Challenge
 				Debug.Log ("CHALLENGE-DYNAMIC: SAVED dynamicValue " + dynamicValue);
 			}
 			this.challengeData = challengeData;
+			this.dynamicValue = dynamicValue;
 			this.challengeIndex = index;
 			this.challengeNumber = challengeNumber;
 			this.challengeIteration = iteration;
@@ -62,8 +63,8 @@ namespace Alrenix.Module.Challenge
 				this.valueZ = this.challengeData.GetValueZ (iteration);
 
 				Debug.Log ("CHALLENGE-DYNAMIC: DynamicValue " + dynamicValue + " result: X=" + valueX + "; Y=" + valueY+ "; Z=" + valueZ);
+				this.challengeText = this.challengeData.GetFilteredChallengeText(valueX,valueY,valueZ);
 			}
-			this.challengeText = this.challengeData.GetFilteredChallengeText(valueX,valueY,valueZ);
 
 			this.primaryProgressValue = progressValue;
 			this.secondaryProgressValue = 0;

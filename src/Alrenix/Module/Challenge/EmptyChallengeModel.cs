@@ -19,8 +19,8 @@ namespace Alrenix.Module.Challenge
 
         public void StartChallenge()
         {
-            OnChallengeCreatedEvent( this , new ChallengeEventArgs(challengeNumber, 0, 0, challengeNumber, challengeNumber, challengeText ) );
-            OnProgressChangedEvent( this , new ChallengeEventArgs( challengeNumber , challengeNumber , true ) );
+            Alrenix.Framework.Events.GameEventManager.Instance.Notify( ChallengeEvents.onChallengeCreatedEvent , new Alrenix.Framework.Events.GameEventArgs(challengeNumber, 0, 0, challengeNumber, challengeNumber, challengeText ) );
+            Alrenix.Framework.Events.GameEventManager.Instance.Notify( ChallengeEvents.onProgressChangedEvent , new Alrenix.Framework.Events.GameEventArgs( challengeNumber , challengeNumber , true ) );
         }
         public void UpdateProgress(int amount) { }
 

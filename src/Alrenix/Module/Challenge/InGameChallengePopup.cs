@@ -1,5 +1,4 @@
 using Alrenix.Framework;
-using Alrenix.StackJump.CharacterManager;
 using Alrenix.StackJump.Gameplay;
 using Alrenix.StackJump.Hands;
 

@@ -234,7 +234,7 @@ namespace Alrenix.Module.Challenge
                     
                 challengeNumberText.SetTerm(ScriptLocalization.challenge_nr);
                 smallChallengeNumberText.SetTerm(ScriptLocalization.challenge_nr);
-                ChallengeData cData = Framework.Utility.Singleton<ChallengeManager>.Instance.challengeSettings.GetChallengeData(challengeNumber - 1);
+                ChallengeData cData = Framework.Utility.Singleton<ChallengeManager>.Instance.challengeSettings.GetChallengeData(Framework.Utility.Singleton<ChallengeManager>.Instance.challengeController.GetCurrentModel().GetChallengeIndex());
                 challengeDescriptionText.SetTerm(cData.challengeDescriptionTerm);
                 smallChallengeDescriptionText.SetTerm(cData.challengeDescriptionTerm);
             
@@ -244,7 +244,6 @@ namespace Alrenix.Module.Challenge
                     challengeNumberText.SetTerm(ScriptLocalization.challenge_nr);
                     smallChallengeNumberText.SetTerm(ScriptLocalization.challenge_nr);
                 
-                ChallengeData cData = Framework.Utility.Singleton<ChallengeManager>.Instance.challengeSettings.GetChallengeData(challengeNumber - 1);
                 ChallengeModel cModel = Framework.Utility.Singleton<ChallengeManager>.Instance.challengeController.GetCurrentModel() as ChallengeModel;
 
                 if (cModel != null)

@@ -133,7 +133,7 @@ namespace Alrenix.Module.Character
 		}
 
 		public int GetUnlockableTotal( bool countDefault = true ) {
-			return CharacterSettings.Characters.Count + (countDefault ? 0 : -1);
+			return CharacterSettings.Characters.Count + (countDefault ? 0 : -CharacterSettings.DefaultCharacters.Length);
 		}
 
 		public int GetTotalUnlocksForCategory( int categoryID ) {
@@ -152,7 +152,7 @@ namespace Alrenix.Module.Character
 			if( !CharacterSettings.Categories[categoryID].IncludeInUnlockingMachine )
 				return 0;
 			for( int i = 0; i < CharacterSettings.Characters.Count; i++ ) {
-				if( CharacterSettings.Characters[i].CategoryInt == categoryID && !UnlockData[CharacterSettings.Characters[i].ID].CharacterUnlocked )
+				if( CharacterSettings.Characters[i].CategoryInt == categoryID && !UnlockData[CharacterSettings.Characters[i].ID].CharacterUnlocked && !CharacterSettings.Characters[i].UnlockRequirement && !CharacterSettings.IsDefaultCharacter(CharacterSettings.Characters[i]) )
 					total++;
 			}
 			return total;

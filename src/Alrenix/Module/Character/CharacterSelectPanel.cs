@@ -70,6 +70,7 @@ namespace Alrenix.Module.Character {
 
         private void StartAnimationOnCharacter(CharacterItem item, DOTweenAnimation dot) {
             CharacterPanelItem panelItem = characterPanels[item.ID];
+            if (!Use3DModel) return;
             panelItem.Model.transform.DOKill();
             if (dot.easeType == Ease.INTERNAL_Custom) {
                 panelItem.Model.transform.DOScale(dot.endValueV3, dot.duration).SetEase(dot.easeCurve).SetDelay(dot.delay).SetAutoKill().Play();
@@ -166,8 +167,7 @@ namespace Alrenix.Module.Character {
                     challengeOverview.transform.Find("progressBar").Find("progressText").GetComponentInChildren<Text>().text = StatManager.Instance.GetStatValue(character.Statistic).GetValue<int>() + " / " + character.Value;
                     challengeOverview.transform.Find("progressBar").Find("progressBarFill").GetComponent<Image>().fillAmount = (float)StatManager.Instance.GetStatValue(character.Statistic).GetValue<int>() / ((float)character.Value);
                 } else {
-                    challengeOverview.transform.Find("progressBar").Find("progressText").GetComponentInChildren<Text>().text = StatManager.Instance.GetStatValue(character.Statistic).GetValue<int>() + " / " + character.Value;
-                    challengeOverview.transform.Find("progressBar").Find("progressBarFill").GetComponent<Image>().fillAmount = (float)StatManager.Instance.GetStatValue(character.Statistic).GetValue<int>() / ((float)character.Value);
+                    challengeOverview.transform.Find("progressBar").gameObject.SetActive(false);
                 }
 
                 character.SetUnlockDescription1(ref challengeLocalize);   
@@ -254,8 +254,8 @@ namespace Alrenix.Module.Character {
                     item.LikePanel.SetActive(false);
                     item.description.gameObject.SetActive(false);
 
-                    if (lockedCharacterMaterial != null) {
-                        item.Image.material = lockedCharacterMaterial;
+                    if (unlockedCharacterMaterial != null) {
+                        item.Image.material = unlockedCharacterMaterial;
                     }
                 } else {
                     if (c.UnlockRequirement) {
@@ -330,8 +330,8 @@ namespace Alrenix.Module.Character {
 
                        
 
-                    if (unlockedCharacterMaterial != null) {
-                        item.Image.material = unlockedCharacterMaterial;
+                    if (lockedCharacterMaterial != null) {
+                        item.Image.material = lockedCharacterMaterial;
                     }
                     item.Image.color = Color.black;
                 }
@@ -345,7 +345,7 @@ namespace Alrenix.Module.Character {
                 characterPanels.Add(c.ID, item);
             }
 
-            for (int i = 0; i < chars.Length; i++) {
+            for (int i = 0; i < chars.Length && Use3DModel; i++) {
                 CharacterPanelItem item = items[i];
 
                 float difference = positions[1] - positions[0];
@@ -371,10 +371,10 @@ namespace Alrenix.Module.Character {
             if (menuCharacter.SelectedCharacter != null && !menuCharacter.SelectRandomCharacter) {
                 menuCharacter.scroll.GoToCharacterID(GetCharacterArrayPos(menuCharacter.SelectedCharacter), true);
             } else {
-                menuCharacter.scroll.GoToCharacterID(GetCharacterArrayPos(menuCharacter.SelectedCharacter), true);
+                menuCharacter.scroll.GoToCharacterID(0, true);
             }
             
-            UpdateChallengeDescription(menuCharacter.SelectedCharacter);
+            StartCoroutine(UpdateChallengeDescription(menuCharacter.SelectedCharacter));
 
             menuCharacter.scroll.ForceUpdate();
         }

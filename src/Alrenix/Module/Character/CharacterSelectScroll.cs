@@ -77,12 +77,14 @@ namespace Alrenix.Module.Character {
         }
 
         public void OnBeginDrag(PointerEventData eventData) {
+            if (!enableScroll) return;
             isDragging = true;
             isMoving = true;
             pos = eventData.position.x;
         }
 
         public void OnDrag(PointerEventData eventData) {
+            if (!enableScroll) return;
             float difference = pos - eventData.position.x;
             
             rectTransform.offsetMin -= new Vector2(difference, 0);

@@ -125,6 +125,7 @@ namespace Alrenix.Module.Character
         {
 			Debug.Log("Spin to win!");
 			IsActive = true;
+			if (minRot == null) AssembleWheel();
 			float rot = 3600 + UnityEngine.Random.Range(minRot[catToSpinFor],maxRot[catToSpinFor]) - CirclePinTransform.localEulerAngles.z;
 			LogString("Spinning: "+rot+"/"+rot%360);
 			Spin(rot);
@@ -174,7 +175,7 @@ namespace Alrenix.Module.Character
 			int i = -1;
 			for(int n = 0; n < minRot.Length; n++)
             {
-				if (minRot[n] < catAngle && catAngle < maxRot[n])
+				if (minRot[n] <= catAngle && catAngle < maxRot[n])
                 {
 					i = n;
 					break;
@@ -258,7 +259,10 @@ namespace Alrenix.Module.Character
 			}
 			if (PlayerHolder)
             {
+				CharacterManager.Instance.UnlockedCharacter.Model.SetActive(false);
 				UnlockedMesh = Instantiate(CharacterManager.Instance.UnlockedCharacter.Model, PlayerHolder);
+				CharacterManager.Instance.UnlockedCharacter.Model.SetActive(true);
+				DestroyImmediate(UnlockedMesh.GetComponent<Alrenix.StackJump.Gameplay.Player>());
 				UnlockedMesh.SetActive(true);
 				UnlockedMesh.transform.localScale = Vector3.one;
 				UnlockedMesh.transform.localPosition = Vector3.zero;

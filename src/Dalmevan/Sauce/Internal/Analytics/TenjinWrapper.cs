@@ -32,12 +32,12 @@ namespace Dalmevan.Sauce.Internal.Analytics
             var quantity = 1;
             var unitPrice = (float)product.metadata.localizedPrice;
             var receiptString = wrapper.Payload;
-            var signature = product.transactionID;
+            var transactionId = product.transactionID;
             
             GooglePayload googlePayload =
                 (GooglePayload) UnityEngine.JsonUtility.FromJson<GooglePayload>(receiptString);
 
-            Tenjin.getInstance(TenjinApiKey).Transaction(productId, currencyCode, quantity, unitPrice, null, googlePayload.json, googlePayload.signature);
+            Tenjin.getInstance(TenjinApiKey).Transaction(productId, currencyCode, quantity, unitPrice, transactionId, googlePayload.json, googlePayload.signature);
         }
 
         internal static void Connect()

@@ -1,0 +1,8 @@
+namespace Alrenix.Module.Leaderboard
+{
+    public enum LeaderboardType
+    {
+        Statistic,
+        Progress
+    }
+}

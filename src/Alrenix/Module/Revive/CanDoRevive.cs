@@ -1,0 +1,10 @@
+namespace Alrenix.Module.Revive
+{
+	public enum CanDoRevive
+	{
+		No,
+		Yes,
+		YesHighScore,
+		YesChallenge
+	}
+}

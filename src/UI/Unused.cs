@@ -1,0 +1,2 @@
+// The root namespace MenuSettings imports; no type of it is used.
+namespace UI { }

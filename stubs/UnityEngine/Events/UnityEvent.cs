@@ -1,0 +1,38 @@
+// Stand-in for UnityEngine.Events: UnityEvent, UnityEvent<T0> and the UnityAction delegates (runtime listeners).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        [NonSerialized] List<Delegate> calls;
+        internal List<Delegate> Calls => calls ?? (calls = new List<Delegate>());
+
+        protected void Add(Delegate d) { if (d != null) Calls.Add(d); }
+        protected void Remove(Delegate d) { Calls.RemoveAll(c => c.Equals(d)); }
+        public void RemoveAllListeners() { Calls.Clear(); }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public UnityEvent() { }
+        public void AddListener(UnityAction call) => Add(call);
+        public void RemoveListener(UnityAction call) => Remove(call);
+        public void Invoke() { foreach (Delegate d in Calls.ToArray()) ((UnityAction)d)(); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public UnityEvent() { }
+        public void AddListener(UnityAction<T0> call) => Add(call);
+        public void RemoveListener(UnityAction<T0> call) => Remove(call);
+        public void Invoke(T0 arg0) { foreach (Delegate d in Calls.ToArray()) ((UnityAction<T0>)d)(arg0); }
+    }
+}
