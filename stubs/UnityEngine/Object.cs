@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine: Object (destroyed-object semantics, Instantiate, Destroy, Find), ScriptableObject, Resources.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -45,7 +44,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type) { var a = Engine.Find(type, false, true); return a.Count > 0 ? a[0] : null; }
-        public static T[] FindObjectsOfType<T>() where T : Object => Engine.Find(type: typeof(T), all: false, first: false).ConvertAll(o => (T)o).ToArray();
+        public static T[] FindObjectsOfType<T>() where T : Object => Engine.Find(typeof(T), false, false).ConvertAll(o => (T)o).ToArray();
         public static Object[] FindObjectsOfType(Type type) => Engine.Find(type, false, false).ToArray();
     }
 

@@ -37,10 +37,8 @@ namespace StackJump.Tests
 
         void Start(string json = null)
         {
-            StatsData data = ScriptableObject.CreateInstance<StatsData>();
-            if (json == null)
-                data = DataAssets.Load<StatsData>("StatsData");
-            else
+            StatsData data = json == null ? DataAssets.Load<StatsData>("StatsData") : ScriptableObject.CreateInstance<StatsData>();
+            if (json != null)
                 JsonUtility.FromJsonOverwrite(json, data);
             Engine.LoadScene(() =>
             {

@@ -3,6 +3,7 @@ using Alrenix.Framework;
 using Alrenix.Framework.Events;
 using Alrenix.Framework.Interface;
 using Alrenix.Framework.Menu;
+using Alrenix.Framework.Progress;
 using Alrenix.Framework.Stats;
 using Alrenix.Framework.Utility;
 using I2.Loc;
@@ -38,6 +39,7 @@ namespace StackJump.Tests
 
         static void Stats()
         {
+            new GameObject("ProgressManager").AddComponent<ProgressManager>();
             StatManager stats = new GameObject("StatManager").AddComponent<StatManager>();
             typeof(StatManager).GetField("statsData", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(stats, DataAssets.Load<StatsData>("StatsData"));
         }

@@ -548,7 +548,7 @@ namespace Alrenix.StackJump.Gameplay
                     instance.unhideButton();
 
                 }
-                else
+                else if (!clearedGame)
                 {
                     Camera.main.GetComponent<CameraFollow>().moveOut(chunksManager.calculateContainerBoundsEndless(), 0);
                 }

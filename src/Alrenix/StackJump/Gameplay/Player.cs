@@ -115,6 +115,7 @@ namespace Alrenix.StackJump.Gameplay
             jumpCount = 0;
             perfectJumpCount = 0;
             currencyCount = 0;
+            waitingBeforeRevive = false;
 
             //Reset bonus score HUD
             PerfectJumpCounterUI.instance.Hide();
@@ -459,9 +460,9 @@ namespace Alrenix.StackJump.Gameplay
                 return;
             }
             Platform p = col.gameObject.GetComponent<Platform>();
-            p.targetX = p.transform.position.x;
+            if (p) p.targetX = p.transform.position.x;
 
-            if ((int)GameManager.instance.gameMode == 0 || (GameManager.instance.gameMode == LevelSettings.GameMode.PerfectJumps && GameManager.instance.gameStarted))
+            if (p && ((int)GameManager.instance.gameMode == 0 || (GameManager.instance.gameMode == LevelSettings.GameMode.PerfectJumps && GameManager.instance.gameStarted)))
             {
                 perfectJump = HandlePerfectJump(p);
 
@@ -484,7 +485,7 @@ namespace Alrenix.StackJump.Gameplay
                 HandleJumpVibration();
             }
             
-            if (! ChunksManager.instance.isLastPlatform(p.idx)) // check if not last to not handle back direction
+            if (p && ! ChunksManager.instance.isLastPlatform(p.idx)) // check if not last to not handle back direction
                 handleEyes(p.idx, false);
             else
                 handleEyes(-1, false);
