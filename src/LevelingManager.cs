@@ -74,6 +74,8 @@ public class LevelingManager : MonoBehaviour
     {
         if (!IsLevelingActive) return;
 
+        UpdateProgressBar();
+
         foreach (ScoreIndicator indicator in ScoreIndicator.indicators.Values)
         {
             if ((indicator.RawScore - ChunksManager.instance.Score) < levelUpResetRange)

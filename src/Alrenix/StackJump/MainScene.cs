@@ -31,7 +31,7 @@ using UnityEngine.UI;
 
 namespace Alrenix.StackJump
 {
-    public static class MainScene
+    public static partial class MainScene
     {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly Type Rect = typeof(RectTransform);
@@ -60,8 +60,7 @@ namespace Alrenix.StackJump
             }
 
             GameObject coin = Engine.CreatePrefab("Coin");
-            BoxCollider pickup = coin.AddComponent<BoxCollider>();
-            pickup.isTrigger = true;
+            coin.AddComponent<BoxCollider>().isTrigger = true;
             Child(coin.transform, "CoinModel", typeof(MeshRenderer));
             coin.AddComponent<CurrencyObject>().ps = Child(coin.transform, "CoinSparkle", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 
@@ -196,6 +195,8 @@ namespace Alrenix.StackJump
             Add<Ad>("Ad");
             Add<EndGameEvent>("EndGameEvent");
 
+            // The areas' parts of the scene (MainScene.<Area>.cs), one call each.
+
             FillUnsetFields();
         }
 
@@ -309,11 +310,11 @@ namespace Alrenix.StackJump
                     foreach (FieldInfo f in t.GetFields(Fields))
                     {
                         Type ft = f.FieldType;
-                        if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(o) != null)
+                        if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(o) != null)
                             continue;
                         if (ft.IsArray)
                             f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
-                        else if (ft.IsClass && ft.IsSerializable && ft.Assembly != typeof(object).Assembly && !typeof(UnityEngine.Object).IsAssignableFrom(ft)
+                        else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && ft.Assembly != typeof(object).Assembly && !typeof(UnityEngine.Object).IsAssignableFrom(ft)
                                  && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                             f.SetValue(o, Activator.CreateInstance(ft));
                     }

@@ -37,7 +37,7 @@ namespace Alrenix.Module.Challenge
 
 
 
-			textReward.text = string.Format( "+{0}" , Singleton<ChallengeManager>.Instance.challengeSettings.GetReward( challengeNumber ).GetValue() );
+			textReward.text = string.Format( "+{0}" , Singleton<ChallengeManager>.Instance.challengeRewardValue );
 		}
 
 

@@ -244,6 +244,7 @@ namespace Alrenix.Module.Challenge
       int challengeNumber = id + 1;
       int challengeIndex = id;
       int challengeIteration = iteration;
+      challengeCompleted = id;
       if(savePreviousChallenge)
         SetPreviousChallenge(challengeModel);
       challengeModel = challengeManager.GetNewChallengeModel( challengeIndex, challengeIteration, challengeNumber, 0, 0);
@@ -300,6 +301,7 @@ namespace Alrenix.Module.Challenge
       int challengeIteration = (int)args.GetArg(2);
       int challengeNumber = (int)args.GetArg(3);  
       challengeCompleted = challengeNumber;
+      challengeManager.InvokeChallengeReward(challengeNumber);
 
       SetPreviousChallenge(challengeModel);
 

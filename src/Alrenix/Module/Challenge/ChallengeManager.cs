@@ -28,6 +28,8 @@ namespace Alrenix.Module.Challenge
     public int skipCounter = 0;
     [HideInInspector]
     public int tryCounter = 0;
+    [HideInInspector]
+    public int challengeRewardValue = 0;
     public ChallengeController challengeController;
     public bool useLocalization;
 
@@ -218,6 +220,7 @@ namespace Alrenix.Module.Challenge
       {
         string rewardID = reward.GetRewardType().ToString();
         int rewardValue = reward.GetValue();
+        challengeRewardValue = rewardValue;
 
         GameEventManager.Instance.Notify("RewardTotal"+rewardID, new GameEventArgs(rewardValue, 492876847));      
         GameEventManager.Instance.Enqueue(ChallengeEvent.OnChallengeRewardEarned, new GameEventArgs(reward));

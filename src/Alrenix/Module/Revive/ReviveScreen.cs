@@ -131,7 +131,7 @@ namespace Alrenix.Module.Revive
 			}
 		}
 
-		void Destroy()
+		void OnDestroy()
 		{
 			//Unsubscribe on destroy
 			GameEventManager.Instance.Unsubscribe("OnReviveAdWatched", OnAdWatched);

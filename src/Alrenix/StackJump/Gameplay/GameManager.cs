@@ -446,9 +446,9 @@ namespace Alrenix.StackJump.Gameplay
             if (timeNow - lastInterstitialTime >= interstitialMinTime && Ad.Instance.AdsEnabled)
             {
                 lastInterstitialTime = Time.time;
-                Ad.Instance.PlayInterstitialAd(InterstitialFinished);
-
                 if (Ad.Instance.AdsEnabled == true) LoadingIndicatorController.Instance.ShowIndicator();
+
+                Ad.Instance.PlayInterstitialAd(InterstitialFinished);
             }
         }
 

@@ -115,7 +115,7 @@ namespace Alrenix.StackJump.Gameplay
             jumpCount = 0;
             perfectJumpCount = 0;
             currencyCount = 0;
-            waitingBeforeRevive = false;
+            reviveUsed = waitingBeforeRevive = false;
 
             //Reset bonus score HUD
             PerfectJumpCounterUI.instance.Hide();

@@ -1,10 +1,11 @@
 using System.Collections.Generic;
+using Alrenix.StackJump.Audio;
 using Alrenix.StackJump.Level;
 using UnityEngine;
 
 namespace Alrenix.StackJump.Gameplay
 {
-    // A marker in the tower at the score it names.
+    // A marker in the tower at the score it names; passing it in an endless run hides it and names it on the HUD.
     public class ScoreIndicator : MonoBehaviour
     {
         public enum IndicatorStat
@@ -18,6 +19,12 @@ namespace Alrenix.StackJump.Gameplay
         public static Dictionary<IndicatorStat, ScoreIndicator> indicators = new Dictionary<IndicatorStat, ScoreIndicator>();
 
         public IndicatorStat stat;
+        public string title;
+        public GameObject content;
+        public TextMesh label;
+
+        bool shown;
+        bool forcedReset;
 
         public int RawScore
         {
@@ -45,9 +52,38 @@ namespace Alrenix.StackJump.Gameplay
                 indicators.Remove(stat);
         }
 
+        // Stands at the height the next run reaches this score, starting from startScore at scorePerStack a stack.
+        public void Place(int startScore, int scorePerStack)
+        {
+            if (forcedReset)
+            {
+                forcedReset = false;
+                return;
+            }
+            int score = RawScore;
+            Vector3 position = transform.localPosition;
+            position.y = (float)(score - startScore) / scorePerStack;
+            transform.localPosition = position;
+            label.text = title + " " + score;
+            shown = score > startScore;
+        }
+
+        // Too close to where the next run starts: left out of that run.
         public void ForceReset()
         {
-            throw new System.NotImplementedException("step 8");
+            forcedReset = true;
+            shown = false;
+        }
+
+        void Update()
+        {
+            if (shown && GameManager.instance.gameStarted && GameManager.instance.isEndless() && ChunksManager.instance.Score >= RawScore)
+            {
+                shown = false;
+                if (AudioControllerCustom._) AudioControllerCustom._.SoundIndicator(stat);
+                ScoreIndicatorManager.Instance.ShowPassed(this);
+            }
+            content.SetActive(shown && GameManager.instance.isEndless());
         }
     }
 }

@@ -42,6 +42,7 @@ namespace Alrenix.StackJump.Themes
 		{
 			defaultCameraPosition = Camera.main.transform.position;
 			changeTheme();
+			if (CharacterThemeMenu.instance) setTheme(CharacterThemeMenu.instance.SelectedTheme);
 		}
 
 		public void handleTheme(bool doChar = true, bool doTheme = true, CharacterItem specific = null)

@@ -36,7 +36,7 @@ namespace Alrenix.StackJump.Themes
 					if (IsDefaultTheme(ThemeBuilder.instance.themes[i]))
 						UnlockData[ThemeBuilder.instance.themes[i].ID].CharacterUnlocked = true;
 					else
-						if (SaveManager.Load<bool>("CharacterUnlocked"+i))
+						if (SaveManager.Load<bool>("ThemeUnlocked"+ThemeBuilder.instance.themes[i].ID))
 							UnlockData[ThemeBuilder.instance.themes[i].ID].CharacterUnlocked = true;
 						else
 							UnlockData[ThemeBuilder.instance.themes[i].ID].CharacterUnlocked = UnlockAllThemes;

@@ -379,7 +379,7 @@ namespace Alrenix.StackJump.UI
 
 		public void OnCharacterPress(CharacterItem c)
 		{
-			if (debugTap == 10 && c.ID == 7)
+			if (debugTap == 10 && c != null && c.ID == 7)
 			{
 				debugUnlock = true;
 				GenerateTiles();

@@ -1,18 +1,26 @@
+using System.Collections.Generic;
 using Alrenix.StackJump.Gameplay;
 using Alrenix.StackJump.LevelManager;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Alrenix.StackJump.UI
 {
-    // The level picker: choosing a level of a category starts it; a level's end comes back here.
+    // The level picker: a title per category and a button per level (marked once cleared); choosing one
+    // starts it; a level's end comes back here.
     public class LevelSelectMenu : MonoBehaviour
     {
         public static LevelSelectMenu instance;
 
         public GameObject menuScreen;
+        public Transform content;
+        public Text categoryTitle;
+        public Button levelButton;
 
         [HideInInspector]
         public bool isOpen;
+
+        readonly List<Text> levelLabels = new List<Text>();
 
         void Awake()
         {
@@ -20,10 +28,39 @@ namespace Alrenix.StackJump.UI
             isOpen = menuScreen.activeSelf;
         }
 
+        void Start()
+        {
+            LevelSettings.LevelCategory[] categories = LevelManager.LevelManager.instance.levelSettings.categories;
+            for (int c = 0; c < categories.Length; c++)
+            {
+                Instantiate(categoryTitle, content).text = categories[c].name;
+                for (int l = 0; l < categories[c].levels.Length; l++)
+                {
+                    int categoryID = c, levelID = l;
+                    Button button = Instantiate(levelButton, content);
+                    button.name = categories[c].name + (l + 1);
+                    button.onClick.AddListener(() => StartLevel(categoryID, levelID));
+                    levelLabels.Add(button.GetComponentInChildren<Text>());
+                }
+            }
+            UpdateLevels();
+        }
+
+        void UpdateLevels()
+        {
+            LevelSettings.LevelCategory[] categories = LevelManager.LevelManager.instance.levelSettings.categories;
+            int i = 0;
+            for (int c = 0; c < categories.Length; c++)
+                for (int l = 0; l < categories[c].levels.Length; l++)
+                    levelLabels[i++].text = (l + 1) + (LevelManager.LevelManager.instance.GetLevelCompleted(c, l) ? " ✓" : "");
+        }
+
         public void OpenMenu()
         {
             menuScreen.SetActive(true);
             isOpen = true;
+            if (levelLabels.Count > 0)
+                UpdateLevels();
         }
 
         public void CloseMenu()
