@@ -10,6 +10,7 @@ namespace Alrenix.Module.Challenge
 
 		public GameObject endScreen;
 		private bool OpenPrompt = false;
+		private GameEventArgs endArgs;
 		void Start()
 		{
 			if( !GameManager.instance.challengesEnabled )
@@ -32,6 +33,7 @@ namespace Alrenix.Module.Challenge
 			if( GameManager.instance.isEndless() )
 			{
 				if (OpenPrompt) {
+					endArgs = args;
 					endScreen.SetActive (true);
 					OpenPrompt = false;
 				} else {
@@ -60,6 +62,7 @@ namespace Alrenix.Module.Challenge
 			{
 				MainMenu.instance.Open();
 			}
+			GameEventManager.Instance.NotifyCallback( "OnGameEnd" , endArgs );
 		}
 	}
 }

@@ -13,7 +13,7 @@ namespace Alrenix.Module.Challenge
 
 		protected override void OnStart()
 		{
-			Enabled = Singleton<ChallengeManager>.Instance.challengeSettings.IncludeInProgress;
+			Enabled = Alrenix.StackJump.Gameplay.GameManager.instance.challengesEnabled && Singleton<ChallengeManager>.Instance.challengeSettings.IncludeInProgress;
 			SortPriority = Singleton<ChallengeManager>.Instance.challengeSettings.ProgressSortPriority;
 		}
 
