@@ -196,6 +196,7 @@ namespace Alrenix.StackJump
             Add<EndGameEvent>("EndGameEvent");
 
             // The areas' parts of the scene (MainScene.<Area>.cs), one call each.
+            BuildLevels();
             BuildChallenges();
 
             FillUnsetFields();

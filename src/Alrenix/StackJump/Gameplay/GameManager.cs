@@ -83,6 +83,7 @@ namespace Alrenix.StackJump.Gameplay
         public LevelManager.LevelSettings.GameMode gameMode = LevelManager.LevelSettings.GameMode.Standard;
 
         public GameObject fireworks;
+        public GameObject quitButton;
 
         public bool clearedGame = false;
         bool forceQuit = false;
@@ -251,6 +252,7 @@ namespace Alrenix.StackJump.Gameplay
 
             gameStartedTime = Time.fixedTime;
             gameStarted = true;
+            quitButton.SetActive(true);
 
             Player.Instance.StartGame();
             SplitTestManager.Instance.OnGameStarted();
@@ -476,6 +478,7 @@ namespace Alrenix.StackJump.Gameplay
 
         public void GameOver(bool instant = false)
         {
+            quitButton.SetActive(false);
             Player.Instance.DisablePlayer();
             chunksManager.GameOver();
 
@@ -651,6 +654,7 @@ namespace Alrenix.StackJump.Gameplay
             forceQuit = true;
             Player.Instance.DisablePlayer();
             gameStarted = false;
+            quitButton.SetActive(false);
             Time.timeScale = 1;
             chunksManager.GameOver();
             doReset();

@@ -33,14 +33,18 @@ namespace Alrenix.StackJump.UI
             LevelSettings.LevelCategory[] categories = LevelManager.LevelManager.instance.levelSettings.categories;
             for (int c = 0; c < categories.Length; c++)
             {
-                Instantiate(categoryTitle, content).text = categories[c].name;
+                Text title = Instantiate(categoryTitle, content);
+                title.name = categories[c].name + "Title";
+                title.text = categories[c].name;
                 for (int l = 0; l < categories[c].levels.Length; l++)
                 {
                     int categoryID = c, levelID = l;
                     Button button = Instantiate(levelButton, content);
                     button.name = categories[c].name + (l + 1);
                     button.onClick.AddListener(() => StartLevel(categoryID, levelID));
-                    levelLabels.Add(button.GetComponentInChildren<Text>());
+                    Text label = button.GetComponentInChildren<Text>(true);
+                    label.name = button.name + "Label";
+                    levelLabels.Add(label);
                 }
             }
             UpdateLevels();
@@ -59,8 +63,7 @@ namespace Alrenix.StackJump.UI
         {
             menuScreen.SetActive(true);
             isOpen = true;
-            if (levelLabels.Count > 0)
-                UpdateLevels();
+            UpdateLevels();
         }
 
         public void CloseMenu()
