@@ -48,32 +48,40 @@ namespace Play
                         break;
                     case "wait": Engine.RunSeconds(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture)); break;
                     case "screen": Screen(); break;
-                    case "quit": return 0;
+                    case "quit": Engine.Reset(save); return 0;
                     default: Console.WriteLine("unknown command: " + w[0]); break;
                 }
             }
+            Engine.Reset(save); // the app closes: its objects are destroyed (and save in OnDestroy), as Unity does on quit
             return 0;
         }
 
-        static GameObject FindActive(string name) =>
-            UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        static GameObject FindActive(string name, params Type[] handlers) =>
+            UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+                .FirstOrDefault(g => g.name == name && g.activeInHierarchy && handlers.Any(h => g.GetComponent(h) != null));
 
+        // A tap on the named object, as Unity delivers it: pointer down, up, then click.
         static void Click(string name)
         {
-            Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name && b.gameObject.activeInHierarchy);
-            if (button == null) { Console.WriteLine("no active button " + name); return; }
-            EventSystem.SetPointerOver(button.gameObject);
-            foreach (IPointerClickHandler h in button.GetComponents<IPointerClickHandler>())
-                h.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+            GameObject target = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.name == name && b.gameObject.activeInHierarchy).Select(b => b.gameObject).FirstOrDefault()
+                ?? FindActive(name, typeof(IPointerClickHandler), typeof(IPointerUpHandler));
+            if (target == null) { Console.WriteLine("no active button " + name); return; }
+            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+            EventSystem.SetPointerOver(target);
+            foreach (IPointerDownHandler h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+            foreach (IPointerUpHandler h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+            foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
             Engine.Frame();
             EventSystem.SetPointerOver(null);
         }
 
         static void Drag(string name, float dx)
         {
-            GameObject target = FindActive(name);
+            GameObject target = FindActive(name, typeof(IDragHandler));
             if (target == null) { Console.WriteLine("no active object " + name); return; }
             var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+            data.pressPosition = data.position;
+            foreach (IPointerDownHandler h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
             foreach (IBeginDragHandler h in target.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
             for (int i = 0; i < 10; i++)
             {
@@ -83,6 +91,7 @@ namespace Play
                 Engine.Frame();
             }
             foreach (IEndDragHandler h in target.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
+            foreach (IPointerUpHandler h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
             Engine.Frame();
         }
 
@@ -92,8 +101,11 @@ namespace Play
                 Console.WriteLine("text " + t.name + ": " + t.text);
             foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>().Where(t => t.gameObject.activeInHierarchy))
                 Console.WriteLine("text " + t.name + ": " + t.text);
+            foreach (Toggle t in UnityEngine.Object.FindObjectsOfType<Toggle>().Where(t => t.gameObject.activeInHierarchy))
+                Console.WriteLine("toggle " + t.name + ": " + (t.isOn ? "on" : "off"));
             var menus = UnityEngine.Object.FindObjectsOfType<MenuScreenBase>().Where(m => m.menuScreen != null && m.menuScreen.activeInHierarchy).Select(m => m.name).ToList();
             if (MainMenu.instance != null && MainMenu.instance.isOpen) menus.Insert(0, "MainMenu");
+            if (LevelSelectMenu.instance != null && LevelSelectMenu.instance.isOpen) menus.Add("LevelSelect");
             Console.WriteLine("menus: " + string.Join(", ", menus));
             if (NPBinding.UI.OpenDialog != null)
                 Console.WriteLine("dialog: " + NPBinding.UI.OpenDialog.Title + " [" + string.Join("|", NPBinding.UI.OpenDialog.Buttons) + "]");

@@ -47,7 +47,7 @@ public static class ES2
         {
             Values[key] = node;
             Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
+            Write();
         }
     }
 
@@ -67,8 +67,15 @@ public static class ES2
     {
         lock (typeof(ES2))
         {
-            if (Values.Remove(key)) File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
+            if (Values.Remove(key)) Write();
         }
+    }
+
+    // Whole or not at all: a save thread cut off when the process ends leaves the last complete file.
+    static void Write()
+    {
+        File.WriteAllText(FilePath + ".tmp", JsonSerializer.Serialize(Values));
+        File.Move(FilePath + ".tmp", FilePath, true);
     }
 
     public static void DeleteDefaultFolder()

@@ -276,5 +276,13 @@ namespace StackJump.Tests
             Assert.Null(Object.FindObjectOfType<InGameChallengePopup>());
             Assert.Null(Object.FindObjectOfType<ChallengeEndGameEventManager>());
         }
+
+        [Fact]
+        public void TheLoadedBannerMakesRoomInTheMenusChallengeAdBar()
+        {
+            RoundTests.Load("Currency");
+            LayoutElement room = ChallengeAdBar.Instance.GetComponent<LayoutElement>();
+            Assert.True(Engine.RunUntil(() => room.minHeight == 180f, 2));
+        }
     }
 }

@@ -126,6 +126,18 @@ namespace StackJump.Tests
         }
 
         [Fact]
+        public void APlatformThatComesInUnderTheRisingPlayerIsLandedOn()
+        {
+            Load();
+            Click("Levels");
+            Click("PerfectJumps1");
+            TapAhead(0.3f);
+            Engine.RunSeconds(0.6f);
+            Assert.Equal(1f, Player.Instance.transform.position.y, 1);
+            Assert.True(GameManager.instance.gameStarted);
+        }
+
+        [Fact]
         public void APlatformThatHitsThePlayerEndsTheRunOnceTheReviveIsRefused()
         {
             Load();

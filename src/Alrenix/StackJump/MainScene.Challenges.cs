@@ -93,6 +93,16 @@ namespace Alrenix.StackJump
             rewardPop.animationWrapper.startOnEnable = true;
             rewardPop.animationWrapper.OnFinished.AddListener(() => GameEventManager.Instance.Notify("challengeCompletedAnimationFinish", new GameEventArgs()));
             end.SetActive(false);
+
+            // The banner's room in the menus (grown when the banner loads) and the SDK's cross-promo panel it moves up.
+            Child(canvas, "CrossPromoPanel", Rect).AddComponent<Dalmevan.Sauce.Internal.CrossPromo.Canvas.AFormatManager>();
+            ChallengeAdBar adBar = Child(canvas, "ChallengeAdBar", Rect).AddComponent<ChallengeAdBar>();
+            LayoutElement adSpace = adBar.gameObject.AddComponent<LayoutElement>();
+            adSpace.minHeight = 0;
+            Set(adBar, "layoutElement", adSpace);
+            adBar.animationCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+            adBar.toMenuRotation = Camera.main.GetComponent<DOTweenAnimation>();
+            adBar.toMenuRotation.target = Camera.main.transform;
         }
 
         static Localize Term(Transform parent, string name)

@@ -198,6 +198,7 @@ namespace Alrenix.StackJump
             // The areas' parts of the scene (MainScene.<Area>.cs), one call each.
             BuildLevels();
             BuildChallenges();
+            BuildMenus();
 
             FillUnsetFields();
         }
@@ -205,7 +206,9 @@ namespace Alrenix.StackJump
         static GameObject Model(string name, List<Player.PerfectJumpSequence> tiers, GameObject bonusText, GameObject fever)
         {
             GameObject model = Engine.CreatePrefab(name);
-            model.AddComponent<Rigidbody>().isKinematic = true;
+            Rigidbody body = model.AddComponent<Rigidbody>();
+            body.isKinematic = true;
+            body.useGravity = false; // the jump moves the player; Death turns gravity on, a revive off again
             model.AddComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
             model.AddComponent<Animator>();
             Child(model.transform, "Body", typeof(SkinnedMeshRenderer));

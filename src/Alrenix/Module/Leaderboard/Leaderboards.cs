@@ -84,6 +84,7 @@ namespace Alrenix.Module.Leaderboard
                     if (!leaderboards[i].IsCreated)
                     {
                         leaderboards[i].CreateLeaderBoard();
+                        leaderboards[i].SubscribeToEvent(stats);
                     }
                 }
             }
@@ -107,6 +108,8 @@ namespace Alrenix.Module.Leaderboard
         {
             for (int i = 0; i < leaderboards.Length; i++)
             {
+                if (!leaderboards[i].IsCreated)
+                    leaderboards[i].SubscribeToEvent(stats);
                 leaderboards[i].LoadScores();
             }
         }
