@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using Alrenix.Framework.Interface;
 using Alrenix.Framework.Progress;
@@ -83,6 +84,17 @@ namespace StackJump.Tests
             item.UpdateMenu();
             Assert.Equal("3", text.text);
             Assert.Equal(3, StatManager.Instance.GetStatValue("TotalRuns").GetValue<int>());
+        }
+
+        [Fact]
+        public void WithoutProgressItemsTheStatLinesShowOnTheFirstOpen()
+        {
+            RoundTests.Load();
+            Engine.RunSeconds(1.5f);
+            RoundTests.Click("Progress");
+            Engine.RunSeconds(1f);
+            Assert.Empty(ProgressManager.Instance.ProgressItems);
+            Assert.Equal("0", Object.FindObjectsOfType<Text>().First(t => t.name == "TotalRuns").text);
         }
 
         [Fact]

@@ -13,7 +13,7 @@ namespace Alrenix.Framework.Progress
 
         Text StatText = null;
 
-        void Start()
+        void Awake()
         {
             StatText = transform.GetComponent<Text>();
         }
