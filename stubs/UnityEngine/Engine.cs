@@ -34,8 +34,18 @@ namespace UnityEngine
             foreach (var g in objects.ToArray())
                 if (!g.destroyed && g.tr.p is null)
                     try { DestroyNow(g); } catch (Exception e) { Debug.LogException(e); }
+            WaitForSaves(Application.persistentDataPath);
             ResetStatics();
             Application.persistentDataPath = saveFolder;
+        }
+
+        // The game's save threads outlive its objects: a new start waits until the save folder has been quiet for a moment.
+        static void WaitForSaves(string folder)
+        {
+            if (folder == null || !System.IO.Directory.Exists(folder)) return;
+            DateTime giveUp = DateTime.UtcNow.AddSeconds(2);
+            do System.Threading.Thread.Sleep(50);
+            while (DateTime.UtcNow < giveUp && Array.Exists(System.IO.Directory.GetFiles(folder), f => System.IO.File.GetLastWriteTimeUtc(f) > DateTime.UtcNow.AddMilliseconds(-50)));
         }
 
         public static void LoadScene(Action build)

@@ -20,11 +20,10 @@ namespace StackJump.Tests
 
         protected void Restart() => Engine.Reset(SaveFolder);
 
-        // The folder is left in place: the game's stat save thread may still be writing to it.
         public void Dispose()
         {
-            System.Threading.Thread.Sleep(20);
             Engine.Reset(SaveFolder);
+            try { Directory.Delete(SaveFolder, true); } catch (IOException) { }
         }
     }
 }
