@@ -89,6 +89,33 @@ namespace StackJump.Tests
         }
 
         [Fact]
+        public void EscapeClosesTheTopMostOpenPopupThenTheMenu()
+        {
+            RoundTests.Load();
+            CharacterThemeMenu menu = Object.FindObjectOfType<CharacterThemeMenu>();
+            RoundTests.Click("Characters");
+            Engine.RunSeconds(1f);
+            CharacterMenuTile locked = menu.Tiles.First(t => t.Character != null && !t.IsUnlocked && t.BuyPrice == 0);
+            locked.OnPress();
+            Engine.RunSeconds(0.5f);
+            GameObject popup = ChallengePopup.instance.holder.gameObject;
+            Assert.True(popup.activeSelf);
+
+            Key(KeyCode.Escape);
+            Assert.False(popup.activeSelf);
+            Assert.True(menu.holder.gameObject.activeSelf);
+            Assert.False(MainMenu.instance.isOpen);
+
+            Key(KeyCode.Escape);
+            Assert.False(menu.holder.gameObject.activeSelf);
+            Assert.True(MainMenu.instance.isOpen);
+
+            // with nothing that registers open, Escape leaves the main menu as it is
+            Key(KeyCode.Escape);
+            Assert.True(MainMenu.instance.isOpen);
+        }
+
+        [Fact]
         public void SoundAndMusicSwitchesMuteAndAreKeptAcrossStarts()
         {
             LoadFront();

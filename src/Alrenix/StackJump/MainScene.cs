@@ -193,10 +193,12 @@ namespace Alrenix.StackJump
             Add<VibrationManager>("VibrationManager");
             Add<SplitTestManager>("SplitTestManager");
             Add<Ad>("Ad");
+            Add<CharacterUnlockStarter>("CharacterUnlockStarter");
             Add<EndGameEvent>("EndGameEvent");
 
             // The areas' parts of the scene (MainScene.<Area>.cs), one call each.
             BuildLevels();
+            BuildCharacters();
             BuildChallenges();
             BuildMenus();
 

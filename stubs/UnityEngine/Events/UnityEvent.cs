@@ -10,7 +10,7 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        [NonSerialized] List<Delegate> calls;
+        List<Delegate> calls; // copied by Instantiate, as inspector-set listeners are
         internal List<Delegate> Calls => calls ?? (calls = new List<Delegate>());
 
         protected void Add(Delegate d) { if (d != null) Calls.Add(d); }

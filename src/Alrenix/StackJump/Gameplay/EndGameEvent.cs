@@ -38,6 +38,7 @@ namespace Alrenix.StackJump.Gameplay
             {
                 LevelSelectMenu.instance.OnLevelExit();
             }
+            GameEventManager.Instance.NotifyCallback("OnGameEnd", args);
 
         }
 
