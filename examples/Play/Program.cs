@@ -106,6 +106,8 @@ namespace Play
             var menus = UnityEngine.Object.FindObjectsOfType<MenuScreenBase>().Where(m => m.menuScreen != null && m.menuScreen.activeInHierarchy).Select(m => m.name).ToList();
             if (MainMenu.instance != null && MainMenu.instance.isOpen) menus.Insert(0, "MainMenu");
             if (LevelSelectMenu.instance != null && LevelSelectMenu.instance.isOpen) menus.Add("LevelSelect");
+            if (CharacterMenu.instance != null && CharacterMenu.instance.IsOpen()) menus.Add("CharacterMenu");
+            if (Alrenix.Module.Character.CharacterSelect.instance != null && Alrenix.Module.Character.CharacterSelect.instance.isOn) menus.Add("CharacterSelect");
             Console.WriteLine("menus: " + string.Join(", ", menus));
             if (NPBinding.UI.OpenDialog != null)
                 Console.WriteLine("dialog: " + NPBinding.UI.OpenDialog.Title + " [" + string.Join("|", NPBinding.UI.OpenDialog.Buttons) + "]");
