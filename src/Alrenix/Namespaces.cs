@@ -4,6 +4,8 @@
 namespace Alrenix.Adverts { }
 namespace Alrenix.Framework.Ad { }
 namespace Alrenix.Framework.Input { }
+namespace Alrenix.Framework.Menu.MenuButtons { }
+namespace Alrenix.Framework.Sounds { }
 namespace Alrenix.Framework.Inventory.Inventory { }
 namespace Alrenix.Framework.SaveGame { }
 namespace Alrenix.Framework.Utility.DebugData { }
@@ -12,3 +14,4 @@ namespace Alrenix.StackJump.Customisation { }
 namespace Alrenix.StackJump.Effects { }
 namespace Alrenix.StackJump.Hands { }
 namespace ArabicSupport { }
+namespace UI { }
