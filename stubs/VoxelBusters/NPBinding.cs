@@ -1,6 +1,6 @@
 // Stand-in for VoxelBusters Native Plugins (NPBinding and VoxelBusters.NativePlugins): alert dialogs stay open
 // until the host answers with a button (NPBinding.UI.Answer); store links are logged; game services keep the
-// reported scores in memory per leaderboard and show and load them.
+// local player's best reported score in memory per leaderboard and show and load it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -106,7 +106,7 @@ namespace VoxelBusters.NativePlugins
 
     public class GameServices
     {
-        readonly Dictionary<string, List<long>> reported = new Dictionary<string, List<long>>();
+        readonly Dictionary<string, long> reported = new Dictionary<string, long>();
         readonly User localUser = new User { Name = "Player" };
 
         public Leaderboard CreateLeaderboardWithGlobalID(string globalID)
@@ -116,19 +116,18 @@ namespace VoxelBusters.NativePlugins
 
         public void ReportScoreWithGlobalID(string globalID, long score, ReportScoreCompletion onCompletion)
         {
-            List<long> list;
-            if (!reported.TryGetValue(globalID, out list)) reported[globalID] = list = new List<long>();
-            list.Add(score);
+            long best;
+            if (!reported.TryGetValue(globalID, out best) || score > best) reported[globalID] = score;
             Debug.Log("[GameServices] report " + score + " to " + globalID);
             if (onCompletion != null) onCompletion(true, null);
         }
 
-        // The reported scores of a leaderboard, highest first, ranked from 1.
+        // The scores of a leaderboard, ranked from 1: the local player's best, the only player here.
         internal Score[] TopScores(string globalID)
         {
-            List<long> list;
-            if (!reported.TryGetValue(globalID ?? string.Empty, out list)) return new Score[0];
-            return list.OrderByDescending(v => v).Select((v, i) => new Score { Rank = i + 1, User = localUser, Value = v }).ToArray();
+            long best;
+            if (!reported.TryGetValue(globalID ?? string.Empty, out best)) return new Score[0];
+            return new[] { new Score { Rank = 1, User = localUser, Value = best } };
         }
 
         // Opens the leaderboard view as a dialog listing its scores; it closes when the host answers "Close".

@@ -228,6 +228,24 @@ namespace StackJump.Tests
         }
 
         [Fact]
+        public void FrontMenuShowsTheLastRunsScoreNotTheSumOfAllRuns()
+        {
+            LoadFront();
+            var scores = new List<int>();
+            foreach (int landings in new[] { 2, 1 })
+            {
+                RoundTests.Click("Play");
+                for (int i = 0; i < landings; i++)
+                    RoundTests.LandOnNext();
+                scores.Add(Alrenix.StackJump.Level.ChunksManager.instance.Score);
+                RoundTests.RefuseRevive();
+                Assert.True(Engine.RunUntil(() => MainMenu.instance.isOpen, 10f));
+            }
+            Assert.Equal(scores[1].ToString(), Text("ScoreCurrent"));
+            Assert.Equal(scores.Max().ToString(), Text("ScoreBest"));
+        }
+
+        [Fact]
         public void ASecondTapOnAButtonWithinItsIgnoreTimeDoesNothing()
         {
             LoadFront();

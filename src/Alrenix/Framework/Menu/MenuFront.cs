@@ -45,7 +45,7 @@ namespace Alrenix.Framework.Menu{
 
 		void Reset (object sender, GameEventArgs args)
 		{
-
+			StatManager.Instance.GetStatFromName(ScoreName).CallEvent(this, new GameEventArgs(0, Stat.ResetCode));
 		}
 		public override void CloseMenu()
 		{
