@@ -97,7 +97,7 @@ namespace Play
 
         static void Screen()
         {
-            foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.gameObject.activeInHierarchy && t.enabled))
+            foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.gameObject.activeInHierarchy && t.enabled && t.color.a > 0))
                 Console.WriteLine("text " + t.name + ": " + t.text);
             foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>().Where(t => t.gameObject.activeInHierarchy))
                 Console.WriteLine("text " + t.name + ": " + t.text);

@@ -95,7 +95,9 @@ namespace StackJump.Tests
             RoundTests.Click("Play");
             WaitForReviveOffer();
             Assert.Equal("30", Revive.YesButtonPrice.text);
+            int coins = RoundTests.Stat("TotalCurrency");
             RoundTests.Click("PayRevive");
+            Assert.Equal(coins - 30, RoundTests.Stat("TotalCurrency"));
             Assert.True(Engine.RunUntil(() => !Revive.menuScreen.activeInHierarchy, 2f));
             Assert.True(GameManager.instance.gameStarted);
             Assert.Equal(1f, PlayerY, 1);
@@ -251,8 +253,10 @@ namespace StackJump.Tests
 
             Climb();
             Assert.Equal(total + GameManager.instance.levelCompleteReward, RoundTests.Stat("TotalCurrency"));
-            Assert.Equal("+20", Object.FindObjectOfType<CurrencyRewardText>().currencyReward.text);
+            Text reward = Object.FindObjectOfType<CurrencyRewardText>().currencyReward;
+            Assert.Equal("+20", reward.text);
             Assert.True(Engine.RunUntil(() => LevelSelectMenu.instance.isOpen, 15f));
+            Assert.Equal(0f, reward.color.a);
 
             RoundTests.Click("Fireball1");
             Climb();

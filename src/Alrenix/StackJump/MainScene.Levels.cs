@@ -9,6 +9,8 @@ using Alrenix.StackJump.Gameplay;
 using Alrenix.StackJump.LevelManager;
 using Alrenix.StackJump.Themes;
 using Alrenix.StackJump.UI;
+using DG.Tweening;
+using DG.Tweening.Core;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -47,6 +49,9 @@ namespace Alrenix.StackJump
             CurrencyRewardText reward = Child(canvas, "CurrencyReward", Rect).AddComponent<CurrencyRewardText>();
             reward.content = Child(reward.transform, "CurrencyRewardContent", Rect);
             reward.currencyReward = Label(reward.content.transform, "CurrencyRewardAmount", "");
+            // SetCurrency restarts this fade, so the amount shows and then goes.
+            DOTweenAnimation fade = Tween(reward.currencyReward.gameObject, "", DOTweenAnimationType.Fade, Vector3.zero, 2f);
+            fade.isRelative = false;
             reward.content.SetActive(false);
 
             // The markers stand beside the player's column; the one passed is named where the score shows.

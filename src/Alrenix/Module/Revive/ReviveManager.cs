@@ -4,6 +4,7 @@ using Alrenix.Framework.Ad;
 using Alrenix.Framework.Utility;
 using Alrenix.Framework.Inventory;
 using Alrenix.Framework.Inventory.Price;
+using Alrenix.Framework.Stats;
 using UnityEngine.Events;
 
 namespace Alrenix.Module.Revive
@@ -76,6 +77,7 @@ namespace Alrenix.Module.Revive
 		void Start()
 		{
 			SingletonClass<GameEventManager>.Instance.Subscribe(ReviveEvent.OnReviveRequestEvent, DoRevive);
+			SingletonClass<GameEventManager>.Instance.Subscribe(ReviveEvent.OnPayEvent, PayRevive);
 			
 			reviveScreen = reviveUIInstance.GetComponent<ReviveScreen>();
 			Debug.Log("Start got revivescreen:" + reviveScreen);
@@ -121,6 +123,13 @@ namespace Alrenix.Module.Revive
                 reviveUIInstance.GetComponent<ReviveScreen>().SetStatus(status);
             }
         }
+		/// <summary>
+		/// Spends the revive price, sent with the pay event, from the currency.
+		/// </summary>
+		public void PayRevive(object sender, GameEventArgs args)
+		{
+			Singleton<StatManager>.Instance.GetStatFromName("TotalCurrency").TrySpendCurrency((int)args.GetArgs()[0]);
+		}
 		public void DoCloseReviveMenu()
 		{
             AudioController.Stop("secondChance");
