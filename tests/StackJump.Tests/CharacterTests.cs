@@ -187,12 +187,14 @@ namespace StackJump.Tests
             Assert.Equal("2/3", Menu.characterCounter.text);
             PickTheme(1);
             Assert.Equal(animals, ThemeBuilder.instance.getActiveTheme());
+            Assert.Equal(1, ThemeBuilder.instance.getTheme());
             Assert.Equal(animals.fogColor, RenderSettings.fogColor);
             Assert.Equal(animals.scoreCounterColor, ThemeBuilder.instance.scoreCounter.color);
 
             Restart();
             RoundTests.Load();
             Assert.Equal(animals.name, ThemeBuilder.instance.getActiveTheme().name);
+            Assert.Equal("theme2Cheer", ThemeBuilder.ThemeString("theme{X}Cheer"));
             Assert.Equal(animals.fogColor, RenderSettings.fogColor);
             RoundTests.Click("Characters");
             RoundTests.Click("ThemesTab");

@@ -68,8 +68,11 @@ namespace Alrenix.StackJump.Themes
 				}
 			}
 
-			currentThemeIdx = c.CategoryInt;
-			currentThemeIdx = Mathf.Clamp(currentThemeIdx, 0, themes.Length - 1);
+			if (doTheme)
+			{
+				currentThemeIdx = c.CategoryInt;
+				currentThemeIdx = Mathf.Clamp(currentThemeIdx, 0, themes.Length - 1);
+			}
 			changeTheme(doChar, doTheme, c);
 		}
 
@@ -119,6 +122,7 @@ namespace Alrenix.StackJump.Themes
 
 			Debug.Log("Set theme to " + t.name);
 			currentTheme = t;
+			currentThemeIdx = Mathf.Max(0, System.Array.IndexOf(themes, t));
 			for (var idx = 0; idx < environmentContainer.childCount; ++idx)
 			{
 				Destroy(environmentContainer.GetChild(idx).gameObject);
