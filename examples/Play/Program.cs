@@ -5,6 +5,7 @@ using System.Linq;
 using Alrenix.Framework.Menu;
 using Alrenix.StackJump.Gameplay;
 using Alrenix.StackJump.Level;
+using Alrenix.StackJump.Themes;
 using Alrenix.StackJump.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -40,7 +41,7 @@ namespace Play
                 {
                     case "tap": EventSystem.SetPointerOver(null); Input.PressMouse(); Engine.Frame(); break;
                     case "key": Input.PressKey(Enum.Parse<KeyCode>(w[1], true)); Engine.Frame(); break;
-                    case "click": Click(w[1]); break;
+                    case "click": Click(w[1], w.Length > 2 ? int.Parse(w[2]) : 1); break;
                     case "drag": Drag(w[1], float.Parse(w[2])); break;
                     case "answer":
                         if (!NPBinding.UI.Answer(string.Join(" ", w.Skip(1)))) Console.WriteLine("no open dialog has that button");
@@ -56,15 +57,16 @@ namespace Play
             return 0;
         }
 
-        static GameObject FindActive(string name, params Type[] handlers) =>
+        // The nth (from 1, in creation order) active object of that name with one of the handlers.
+        static GameObject FindActive(string name, int nth, params Type[] handlers) =>
             UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-                .FirstOrDefault(g => g.name == name && g.activeInHierarchy && handlers.Any(h => g.GetComponent(h) != null));
+                .Where(g => g.name == name && g.activeInHierarchy && handlers.Any(h => g.GetComponent(h) != null)).Skip(nth - 1).FirstOrDefault();
 
-        // A tap on the named object, as Unity delivers it: pointer down, up, then click.
-        static void Click(string name)
+        // A tap on the nth object of that name, as Unity delivers it: pointer down, up, then click.
+        static void Click(string name, int nth)
         {
-            GameObject target = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.name == name && b.gameObject.activeInHierarchy).Select(b => b.gameObject).FirstOrDefault()
-                ?? FindActive(name, typeof(IPointerClickHandler), typeof(IPointerUpHandler));
+            GameObject target = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.name == name && b.gameObject.activeInHierarchy).Select(b => b.gameObject).Skip(nth - 1).FirstOrDefault()
+                ?? FindActive(name, nth, typeof(IPointerClickHandler), typeof(IPointerUpHandler));
             if (target == null) { Console.WriteLine("no active button " + name); return; }
             var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
             EventSystem.SetPointerOver(target);
@@ -77,7 +79,7 @@ namespace Play
 
         static void Drag(string name, float dx)
         {
-            GameObject target = FindActive(name, typeof(IDragHandler));
+            GameObject target = FindActive(name, 1, typeof(IDragHandler));
             if (target == null) { Console.WriteLine("no active object " + name); return; }
             var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
             data.pressPosition = data.position;
@@ -111,6 +113,8 @@ namespace Play
             Console.WriteLine("menus: " + string.Join(", ", menus));
             if (NPBinding.UI.OpenDialog != null)
                 Console.WriteLine("dialog: " + NPBinding.UI.OpenDialog.Title + " [" + string.Join("|", NPBinding.UI.OpenDialog.Buttons) + "]");
+            if (CharacterMenu.instance != null && ThemeBuilder.instance != null)
+                Console.WriteLine("character: " + (CharacterMenu.instance.GetSelectedCharacter()?.Name ?? "random") + ", theme: " + ThemeBuilder.instance.getActiveTheme()?.name);
             if (Player.Instance != null) Console.WriteLine("height: " + Player.Instance.transform.position.y.ToString("0.00"));
             if (ChunksManager.instance != null) Console.WriteLine("score: " + ChunksManager.instance.Score);
         }
