@@ -128,7 +128,7 @@ namespace Alrenix.Module.Revive
 		/// </summary>
 		public void PayRevive(object sender, GameEventArgs args)
 		{
-			Singleton<StatManager>.Instance.GetStatFromName("TotalCurrency").TrySpendCurrency((int)args.GetArgs()[0]);
+			Singleton<StatManager>.Instance.GetStatFromName("TotalCurrency").TrySpendCurrency((int)args.GetArg(0));
 		}
 		public void DoCloseReviveMenu()
 		{
