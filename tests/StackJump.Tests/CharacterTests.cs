@@ -235,6 +235,7 @@ namespace StackJump.Tests
             Assert.Equal(all[6], panel.GetCurrentCharacterItem());
 
             RoundTests.Click("CloseSelect");
+            Assert.Equal(ThemeBuilder.instance.themes[0], ThemeBuilder.instance.getActiveTheme()); // the chosen theme, not the browsed one
             Characters.UnlockSpecific(2, false);
             RoundTests.Click("SelectCharacter");
             Engine.RunSeconds(0.5f);
@@ -243,6 +244,9 @@ namespace StackJump.Tests
             Assert.Equal(all[1], CharacterSelect.instance.SelectedCharacter);
             RoundTests.Click("CloseSelect");
             Assert.StartsWith("Block", Player.Instance.name);
+            RoundTests.Click("Play");
+            RoundTests.RefuseRevive();
+            Assert.Equal(1, RoundTests.Stat("TotalRuns")); // the carousel's copies leave one player to end the run
             Restart();
             RoundTests.Load();
             Assert.StartsWith("Block", Player.Instance.name);

@@ -96,8 +96,10 @@ namespace StackJump.Tests
             WaitForReviveOffer();
             Assert.Equal("30", Revive.YesButtonPrice.text);
             int coins = RoundTests.Stat("TotalCurrency");
+            AudioController.Stop("CurrencyRemove");
             RoundTests.Click("PayRevive");
             Assert.Equal(coins - 30, RoundTests.Stat("TotalCurrency"));
+            Assert.True(AudioController.IsPlaying("CurrencyRemove"));
             Assert.True(Engine.RunUntil(() => !Revive.menuScreen.activeInHierarchy, 2f));
             Assert.True(GameManager.instance.gameStarted);
             Assert.Equal(1f, PlayerY, 1);
@@ -290,13 +292,19 @@ namespace StackJump.Tests
             GameObject quit = GameManager.instance.quitButton;
             Assert.False(quit.activeSelf); // nothing to quit in the menu
             RoundTests.Click("Play");
+            WaitForReviveOffer();
+            Assert.False(quit.activeSelf); // nor under the revive screen
+            RoundTests.Click("NoThanks");
+            Assert.True(Engine.RunUntil(() => MainMenu.instance.isOpen, 5f));
+
+            RoundTests.Click("Play");
             RoundTests.LandOnNext();
             RoundTests.Click("Quit");
             Assert.False(GameManager.instance.gameStarted);
             Assert.False(quit.activeSelf);
             Assert.True(Engine.RunUntil(() => MainMenu.instance.isOpen, 5f));
             Assert.Equal(0, Tower.childCount);
-            Assert.Equal(0, RoundTests.Stat("TotalRuns"));
+            Assert.Equal(1, RoundTests.Stat("TotalRuns"));
 
             StartLevel("HighSpeed2");
             RoundTests.Click("Quit");

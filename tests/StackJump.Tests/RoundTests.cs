@@ -86,7 +86,7 @@ namespace StackJump.Tests
             Click("Play");
             Assert.True(GameManager.instance.gameStarted);
             Assert.False(MainMenu.instance.isOpen);
-            Assert.Equal(100, ChunksManager.instance.chunksContainer.childCount);
+            Assert.Equal(10, ChunksManager.instance.chunksContainer.childCount);
 
             Restart();
             Load();
@@ -123,6 +123,11 @@ namespace StackJump.Tests
             Assert.Equal(1, ChunksManager.instance.Score);
             Assert.Equal("1", ChunksManager.instance.scoreCounter.text);
 
+            // the endless tower keeps ten platforms ahead, so the run goes past the first ten
+            for (int i = 1; i < 11; i++)
+                LandOnNext();
+            Assert.True(GameManager.instance.gameStarted);
+            Assert.Equal(21, ChunksManager.instance.chunksContainer.childCount);
         }
 
         [Fact]
@@ -185,8 +190,10 @@ namespace StackJump.Tests
             Assert.Equal(1, Player.Instance.currencyCount);
             Assert.Equal(total, Stat("TotalCurrency"));
 
+            AudioController.Stop("CurrencyReward");
             RefuseRevive();
             Assert.Equal(total + 1, Stat("TotalCurrency"));
+            Assert.True(AudioController.IsPlaying("CurrencyReward"));
         }
 
         [Fact]
@@ -263,6 +270,7 @@ namespace StackJump.Tests
             int ends = 0;
             GameEventManager.Instance.SubscribeWithPriority("OnGameEnd", (s, a) => { ends++; GameEventManager.Instance.NotifyCallback("OnGameEnd", a); }, 0);
             GameManager.instance.levelNumber = 2;
+            GameManager.instance.endlessLevelNumber = 0;
             Click("Play");
             LandOnNext();
             TapAhead(Lead);

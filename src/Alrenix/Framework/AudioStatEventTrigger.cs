@@ -32,11 +32,13 @@ namespace Alrenix.Framework
             {
                 if (positiveSound.Length > 0)
                 {
+                    AudioController.Play(positiveSound);
                 }
                     
             }
             else if (negativeSound.Length > 0)
             {
+                AudioController.Play(negativeSound);
             }
         }
     }

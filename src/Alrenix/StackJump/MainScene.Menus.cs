@@ -45,6 +45,7 @@ namespace Alrenix.StackJump
             CurrencyCounter counter = Label(Child(panel.transform, "CurrencyDisplay", Rect).transform, "Currency", "0").gameObject.AddComponent<CurrencyCounter>();
             counter.Animation = ScaleAnimator(counter.gameObject, ToOrFrom.FROM, 0.2f, 0f);
             counter.Animation.animationWrapper.scale = Vector3.one * 1.2f;
+            counter.gameObject.AddComponent<AudioStatEventTrigger>();
 
             // The mixer's SFX and Music groups, each switched on or off and saved.
             AudioMixer mixer = new AudioMixer("Mixer");

@@ -101,6 +101,7 @@ namespace Alrenix.StackJump
             game.currencyObject = coin;
             game.currencyRangeMin = 3;
             game.currencyRangeMax = 5;
+            game.endlessLevelNumber = 10;
             ChunksManager chunks = game.gameObject.AddComponent<ChunksManager>();
             chunks.chunksContainer = new GameObject("Tower").transform;
             chunks.lowSpeed = 150f;

@@ -70,6 +70,8 @@ namespace Alrenix.Module.Character
 
 			CharacterItem c = SelectRandomCharacter ? Singleton<CharacterManager>.Instance.GetRandomUnlockedCharacter() : SelectedCharacter;
 			ThemeBuilder.instance.handleTheme( true, !GameManager.instance.enableThemeSelection, c );
+			if( GameManager.instance.enableThemeSelection )
+				ThemeBuilder.instance.setTheme( CharacterThemeMenu.instance.SelectedTheme ); // the chosen theme comes back after the carousel's preview
 			holder.SetActive( false );
 		}
 	}

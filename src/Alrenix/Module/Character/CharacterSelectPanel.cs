@@ -246,7 +246,7 @@ namespace Alrenix.Module.Character {
                         item.Image.transform.localScale = Vector3.zero;
                         c.Model.SetActive(false);
                         item.Model = Instantiate(c.Model, CharacterHolder.instance.transform);
-                        Destroy(item.Model.GetComponent<Player>());
+                        DestroyImmediate(item.Model.GetComponent<Player>());
                         item.Model.GetComponent<Rigidbody>().isKinematic = true;
                         item.Model.SetActive(true);
                         c.Model.SetActive(true);
@@ -276,7 +276,7 @@ namespace Alrenix.Module.Character {
                         item.Image.transform.localScale = Vector3.zero;
                         c.Model.SetActive(false);
                         item.Model = Instantiate(c.Model, CharacterHolder.instance.transform);
-                        Destroy(item.Model.GetComponent<Player>());
+                        DestroyImmediate(item.Model.GetComponent<Player>());
                         SkinnedMeshRenderer[] renderers = item.Model.GetComponentsInChildren<SkinnedMeshRenderer>(true);
                         foreach (var renderer in renderers)
                         {

@@ -474,6 +474,7 @@ namespace Alrenix.StackJump.Gameplay
         public void SetFrozen(bool frozen)
         {
             chunksManager.SetFrozen(frozen);
+            quitButton.SetActive(!frozen); // not offered while the revive is pending
         }
 
         public void GameOver(bool instant = false)
