@@ -71,11 +71,12 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(l, includeInactive, false); return l.ToArray(); }
 
-        bool Collect<T>(List<T> into, bool includeInactive, bool first)
+        // As Unity: the object it is called on is always searched; includeInactive decides which children are.
+        bool Collect<T>(List<T> into, bool includeInactive, bool first, bool root = true)
         {
-            if (!includeInactive && !activeInHierarchy) return false;
+            if (!root && !includeInactive && !activeInHierarchy) return false;
             foreach (var c in comps) if (c is T t) { into.Add(t); if (first) return true; }
-            foreach (var ch in tr.ch) if (ch.go.Collect(into, includeInactive, first) && first) return true;
+            foreach (var ch in tr.ch) if (ch.go.Collect(into, includeInactive, first, false) && first) return true;
             return false;
         }
 

@@ -104,7 +104,7 @@ namespace Alrenix.Framework.Progress
                 StatTransform.anchoredPosition += new Vector2(0, -120 * i);
                 StatTransform.localScale = Vector3.one;
 
-                ProgressStatBars[i].BackgroundBar = StatBarObject.GetComponentInChildren<Image>(true);
+                ProgressStatBars[i].BackgroundBar = StatBarObject.GetComponentInChildren<Image>();
 
                 // Enable
                 StatBarObject.SetActive(true);

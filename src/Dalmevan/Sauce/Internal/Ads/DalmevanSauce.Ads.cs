@@ -118,8 +118,8 @@ namespace Dalmevan.Sauce.Internal.Ads
         }
 
         /// <summary>
-        /// Returns the cached mediation when one is set. Otherwise, on first launch it draws a real
-        /// mediation at random (from 1, as 0 is None) and stores the result. Later launches read
+        /// Returns the cached mediation when one is set. Otherwise, on first launch it draws 0 or 1
+        /// at random (Range excludes the upper bound 2) and stores the result. Later launches read
         /// the stored value, so the choice stays the same from one launch to the next.
         /// </summary>
         public static MediationType GetCurrentMediation()
@@ -129,7 +129,7 @@ namespace Dalmevan.Sauce.Internal.Ads
                 if (!PlayerPrefs.HasKey(kMediationType))
                 {
                     DalmevanLog.Log(TAG, "DalmevanAds: First time app launch, selecting mediation...");
-                    int rngSelection = UnityEngine.Random.Range(1, System.Enum.GetValues(typeof(MediationType)).Length);
+                    int rngSelection = UnityEngine.Random.Range(0, 2);
                     PlayerPrefs.SetInt(kMediationType, rngSelection);
                 }
 
