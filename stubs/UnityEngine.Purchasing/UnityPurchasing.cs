@@ -1,23 +1,14 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing). The store answers unpaid: initialisation fails with
-// PurchasingUnavailable on the next frame, so no purchase goes through. Only test code sets
-// PurchasingStandIn.Paid; then the store initialises and a listed product is bought with a Google Play
-// style receipt.
+// PurchasingUnavailable on the next frame, so no purchase goes through.
 using System;
 using System.Collections.Generic;
-using System.Security.Cryptography;
-using System.Text;
 
 namespace UnityEngine.Purchasing
 {
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ProductUnavailable, Unknown }
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-
-    public static class PurchasingStandIn
-    {
-        public static bool Paid;
-    }
+    public enum InitializationFailureReason { PurchasingUnavailable }
+    public enum PurchaseFailureReason { PurchasingUnavailable }
+    public enum ProductType { NonConsumable }
+    public enum PurchaseProcessingResult { Complete }
 
     public interface IPurchasingModule { }
     public interface IExtensionProvider { }
@@ -42,21 +33,14 @@ namespace UnityEngine.Purchasing
 
     public class ConfigurationBuilder
     {
-        internal readonly List<ProductDefinition> Products = new List<ProductDefinition>();
-
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
 
-        public ConfigurationBuilder AddProduct(string id, ProductType type)
-        {
-            Products.Add(new ProductDefinition { id = id, type = type });
-            return this;
-        }
+        public ConfigurationBuilder AddProduct(string id, ProductType type) { return this; }
     }
 
     public class ProductDefinition
     {
         public string id;
-        public ProductType type;
     }
 
     public class ProductMetadata
@@ -82,50 +66,9 @@ namespace UnityEngine.Purchasing
     {
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            Debug.Log("[UnityIAP] initializing, paid: " + PurchasingStandIn.Paid);
-            StoreRunner.Later(() =>
-            {
-                if (PurchasingStandIn.Paid)
-                    listener.OnInitialized(new Store(listener, builder.Products), null);
-                else
-                    listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable);
-            });
+            Debug.Log("[UnityIAP] initializing");
+            StoreRunner.Later(() => listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable));
         }
-    }
-
-    class Store : IStoreController
-    {
-        static int _orders;
-        readonly IStoreListener _listener;
-        readonly List<ProductDefinition> _products;
-
-        public Store(IStoreListener listener, List<ProductDefinition> products)
-        {
-            _listener = listener;
-            _products = products;
-        }
-
-        public void InitiatePurchase(string productId)
-        {
-            StoreRunner.Later(() =>
-            {
-                var definition = _products.Find(p => p.id == productId);
-                var product = new Product { definition = definition ?? new ProductDefinition { id = productId }, metadata = new ProductMetadata { localizedPrice = 1.99m, isoCurrencyCode = "USD" } };
-                if (!PurchasingStandIn.Paid || definition == null)
-                {
-                    _listener.OnPurchaseFailed(product, PurchasingStandIn.Paid ? PurchaseFailureReason.ProductUnavailable : PurchaseFailureReason.PurchasingUnavailable);
-                    return;
-                }
-                product.transactionID = "GPA." + (++_orders).ToString("0000");
-                string json = string.Format("{{\"orderId\":\"{0}\",\"productId\":\"{1}\",\"purchaseState\":0}}", product.transactionID, productId);
-                string signature = Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(json)));
-                product.receipt = JsonUtility.ToJson(new Receipt { Store = "GooglePlay", TransactionID = product.transactionID, Payload = JsonUtility.ToJson(new GooglePayload { json = json, signature = signature }) });
-                _listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
-            });
-        }
-
-        [Serializable] class Receipt { public string Store; public string TransactionID; public string Payload; }
-        [Serializable] class GooglePayload { public string json; public string signature; }
     }
 
     class StoreRunner : MonoBehaviour

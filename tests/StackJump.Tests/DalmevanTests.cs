@@ -50,19 +50,38 @@ namespace StackJump.Tests
             Assert.Equal("failed io.dalmevan.iap.nonconsumable PurchasingUnavailable", purchases.Log[2]);
         }
 
+        /// <summary>A paid store: a purchase is bought at once, with a Google Play receipt whose payload holds the order and its signature.</summary>
+        class PaidStore : IStoreController
+        {
+            readonly IStoreListener listener;
+            public PaidStore(IStoreListener listener) { this.listener = listener; }
+
+            public void InitiatePurchase(string productId)
+            {
+                listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = new Product
+                {
+                    definition = new ProductDefinition { id = productId },
+                    metadata = new ProductMetadata { localizedPrice = 1.5m, isoCurrencyCode = "USD" },
+                    transactionID = "GPA.0001",
+                    receipt = "{\"Store\":\"GooglePlay\",\"TransactionID\":\"GPA.0001\",\"Payload\":\"{\\\"json\\\":\\\"order GPA.0001\\\",\\\"signature\\\":\\\"c2lnbmVk\\\"}\"}"
+                } });
+            }
+        }
+
         [Fact]
         public void PaidPurchaseIsReportedToTenjinWithItsTransactionId()
         {
-            PurchasingStandIn.Paid = true;
             DalmevanTestScene.Load();
             var purchases = new Purchases();
             DalmevanSauce.RegisterPurchaseDelegate(purchases);
             Assert.True(Engine.RunUntil(() => purchases.Log.Count == 1, 1));
+            // the SDK's store listener, initialised by a store that takes payment
+            var listener = (IStoreListener)System.Activator.CreateInstance(typeof(DalmevanSauce).Assembly.GetType("Dalmevan.Sauce.Internal.IAP.DalmevanIAP"));
+            listener.OnInitialized(new PaidStore(listener), null);
 
             Click("Purchase");
-            Assert.True(Engine.RunUntil(() => purchases.Log.Count == 2, 1));
-            Assert.Equal("bought io.dalmevan.iap.nonconsumable", purchases.Log[1]);
-            Assert.Contains(Object.FindObjectOfType<BaseTenjin>().Events, e => e.StartsWith("transaction io.dalmevan.iap.nonconsumable") && e.Contains("id=GPA."));
+            Assert.Equal("bought io.dalmevan.iap.nonconsumable", purchases.Log[2]);
+            Assert.Contains("transaction io.dalmevan.iap.nonconsumable USD x1 1.5 id=GPA.0001 receipt=order GPA.0001 signature=c2lnbmVk", Object.FindObjectOfType<BaseTenjin>().Events);
         }
 
         [Fact]
