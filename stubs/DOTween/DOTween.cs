@@ -9,13 +9,10 @@ namespace DG.Tweening
 {
     public enum Ease
     {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo,
-        InCirc, OutCirc, InOutCirc, InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack,
-        InBounce, OutBounce, InOutBounce, INTERNAL_Custom
+        Unset, OutQuad, INTERNAL_Custom
     }
 
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Restart, Yoyo }
 
     public abstract class Tween
     {
@@ -192,7 +189,6 @@ namespace DG.Tweening
         public static int Restart(object targetOrId, bool includeDelay = true) { return Each(targetOrId, t => t.Restart(includeDelay)); }
         public static int Rewind(object targetOrId, bool includeDelay = true) { return Each(targetOrId, t => t.Rewind(includeDelay)); }
         public static int PlayBackwards(object targetOrId) { return Each(targetOrId, t => t.PlayBackwards()); }
-        public static int PlayForward(object targetOrId) { return Each(targetOrId, t => t.PlayForward()); }
         public static int Pause(object targetOrId) { return Each(targetOrId, t => t.playing = false); }
         public static int Kill(object targetOrId, bool complete = false) { return Each(targetOrId, t => KillTween(t, complete)); }
 
@@ -212,42 +208,7 @@ namespace DG.Tweening
         internal static float Evaluate(Ease e, AnimationCurve curve, float t)
         {
             if (e == Ease.INTERNAL_Custom) return curve != null ? curve.Evaluate(t) : t;
-            if (e == Ease.Unset) e = Ease.OutQuad;
-            if (e == Ease.Linear) return t;
-            int i = e - Ease.InSine, family = i / 3;
-            switch (i % 3)
-            {
-                case 0: return In(family, t);
-                case 1: return 1f - In(family, 1f - t);
-                default: return t < 0.5f ? In(family, 2f * t) / 2f : 1f - In(family, 2f - 2f * t) / 2f;
-            }
-        }
-
-        // The "in" curve of each family, in the order of the Ease names (Sine, Quad … Bounce).
-        static float In(int family, float t)
-        {
-            switch (family)
-            {
-                case 0: return 1f - MathF.Cos(t * MathF.PI / 2f);
-                case 1: case 2: case 3: case 4: return MathF.Pow(t, family + 1);
-                case 5: return t <= 0f ? 0f : MathF.Pow(2f, 10f * (t - 1f));
-                case 6: return 1f - MathF.Sqrt(MathF.Max(0f, 1f - t * t));
-                case 7:
-                    if (t <= 0f || t >= 1f) return t;
-                    return -MathF.Pow(2f, 10f * (t - 1f)) * MathF.Sin((t - 1.075f) * 2f * MathF.PI / 0.3f);
-                case 8: return t * t * (2.70158f * t - 1.70158f);
-                default: return 1f - BounceOut(1f - t);
-            }
-        }
-
-        static float BounceOut(float t)
-        {
-            const float k = 7.5625f, d = 2.75f;
-            if (t < 1f / d) return k * t * t;
-            if (t < 2f / d) { t -= 1.5f / d; return k * t * t + 0.75f; }
-            if (t < 2.5f / d) { t -= 2.25f / d; return k * t * t + 0.9375f; }
-            t -= 2.625f / d;
-            return k * t * t + 0.984375f;
+            return 1f - (1f - t) * (1f - t); // OutQuad, DOTween's default, also for Unset
         }
     }
 
@@ -257,7 +218,6 @@ namespace DG.Tweening
         public static T SetEase<T>(this T t, AnimationCurve curve) where T : Tween { t.ease = Ease.INTERNAL_Custom; t.curve = curve; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.independentUpdate = isIndependentUpdate; return t; }
     }
 
     public static class TweenExtensions

@@ -69,7 +69,6 @@ namespace DG.Tweening
             return tween;
         }
 
-        public void DOPlay() { Ensure().playing = true; }
         public void DOPause() { if (tween != null) tween.playing = false; }
         public void DOPlayForward() { Ensure().PlayForward(); }
         public void DOPlayBackwards() { Ensure().PlayBackwards(); }
@@ -80,12 +79,6 @@ namespace DG.Tweening
             Tweener t = Ensure();
             if (fromHere) { t.started = true; t.Startup(); }
             t.Restart(true);
-        }
-
-        public void DOKill()
-        {
-            if (tween != null) DOTween.KillTween(tween, false);
-            tween = null;
         }
 
         // A relative tween takes its current value as the new start (its end moves with it).

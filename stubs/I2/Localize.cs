@@ -133,10 +133,5 @@ namespace I2.Loc
         {
             mTerms.RemoveAll(t => t.Term == term);
         }
-
-        public List<string> GetTermsList()
-        {
-            return mTerms.ConvertAll(t => t.Term);
-        }
     }
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace MovementEffects
 {
-    public enum Segment { Invalid = -1, Update, FixedUpdate, LateUpdate }
+    public enum Segment { Update, FixedUpdate, LateUpdate }
 
     public class Timing : MonoBehaviour
     {
@@ -30,12 +30,6 @@ namespace MovementEffects
 
         // The time of the segment that is running (scaled; the fixed-step clock for FixedUpdate).
         public static float LocalTime { get { return current == Segment.FixedUpdate ? Time.fixedTime : Time.time; } }
-        public static float DeltaTime { get { return current == Segment.FixedUpdate ? Time.fixedDeltaTime : Time.deltaTime; } }
-
-        public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine, string tag)
-        {
-            return RunCoroutine(coroutine, Segment.Update, tag);
-        }
 
         // The first step runs at once; the rest on the segment's frames.
         public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine, Segment segment = Segment.Update, string tag = null)
@@ -59,19 +53,9 @@ namespace MovementEffects
             return LocalTime + waitTime;
         }
 
-        public static int KillCoroutines()
-        {
-            return Kill(r => true);
-        }
-
         public static int KillCoroutines(string tag)
         {
             return Kill(r => r.tag == tag);
-        }
-
-        public static int KillCoroutines(CoroutineHandle handle)
-        {
-            return Kill(r => r.handle == handle);
         }
 
         static int Kill(Predicate<Routine> match)

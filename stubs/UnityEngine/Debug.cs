@@ -3,12 +3,11 @@ using System;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
     public interface ILogger
     {
         bool logEnabled { get; set; }
-        LogType filterLogType { get; set; }
         void Log(LogType logType, object message);
     }
 
@@ -30,14 +29,11 @@ namespace UnityEngine
     {
         static ILogger logger;
         public static ILogger unityLogger => logger ?? (logger = new Logger());
-        public static bool isDebugBuild => false;
 
         public static void Log(object message) => unityLogger.Log(LogType.Log, message);
         public static void LogWarning(object message) => unityLogger.Log(LogType.Warning, message);
         public static void LogError(object message) => unityLogger.Log(LogType.Error, message);
         public static void LogException(Exception exception) => unityLogger.Log(LogType.Exception, exception);
         public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
     }
 }

@@ -44,8 +44,6 @@ namespace UnityEngine
     {
         float seconds;
         public float length => seconds;
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, seconds = (float)lengthSamples / frequency };
     }
 
     public sealed class AudioSource : Behaviour

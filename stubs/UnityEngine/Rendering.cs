@@ -46,7 +46,6 @@ namespace UnityEngine
         public Bounds localBounds { get; set; } = new Bounds(Vector3.zero, Vector3.one);
 
         public Material sharedMaterial { get => mats.Length > 0 ? mats[0] : null; set { Set(value); own = false; } }
-        public Material[] sharedMaterials { get => (Material[])mats.Clone(); set { mats = (Material[])value.Clone(); own = false; } }
         public Material material { get { Own(); return sharedMaterial; } set { Set(value); own = true; } }
         public Material[] materials { get { Own(); return (Material[])mats.Clone(); } set { mats = (Material[])value.Clone(); own = true; } }
 
@@ -69,7 +68,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
     }
 

@@ -72,7 +72,7 @@ namespace VoxelBusters.NativePlugins
         }
     }
 
-    public enum eLeaderboardTimeScope { TODAY, WEEK, ALL_TIME }
+    public enum eLeaderboardTimeScope { ALL_TIME = 2 }
 
     public delegate void ReportScoreCompletion(bool success, string error);
     public delegate void LoadScoreCompletion(Score[] scores, Score localUserScore, string error);

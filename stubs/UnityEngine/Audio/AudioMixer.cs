@@ -12,7 +12,6 @@ namespace UnityEngine.Audio
 
         public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
         public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
-        public bool ClearFloat(string name) => parameters.Remove(name);
 
         public AudioMixerGroup[] FindMatchingGroups(string subPath) =>
             groups.FindAll(g => ("/" + g.path + "/").Contains("/" + subPath + "/")).ToArray();

@@ -14,8 +14,6 @@ namespace UnityEngine.EventSystems
         static GameObject pointerOver;
         static List<EventSystem> Systems => systems ?? (systems = new List<EventSystem>());
 
-        GameObject selected;
-
         public static EventSystem current
         {
             get => Systems.Count > 0 ? Systems[0] : null;
@@ -28,10 +26,6 @@ namespace UnityEngine.EventSystems
         protected virtual void OnEnable() { Systems.Add(this); }
         protected virtual void OnDisable() { Systems.Remove(this); }
 
-        public GameObject currentSelectedGameObject => selected;
-        public void SetSelectedGameObject(GameObject selected) { this.selected = selected; }
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { this.selected = selected; }
-
         static bool PointerHit => pointerOver && pointerOver.activeInHierarchy;
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
@@ -39,59 +33,30 @@ namespace UnityEngine.EventSystems
             raycastResults.Clear();
             if (PointerHit) raycastResults.Add(new RaycastResult { gameObject = pointerOver, screenPosition = eventData.position });
         }
-
-        public bool IsPointerOverGameObject() => PointerHit;
-        public bool IsPointerOverGameObject(int pointerId) => PointerHit;
     }
 
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public float distance;
-        public int index;
         public Vector2 screenPosition;
-        public bool isValid => gameObject != null;
-        public void Clear() { this = default; }
     }
 
-    public abstract class AbstractEventData
-    {
-        protected bool m_Used;
-        public virtual bool used => m_Used;
-        public virtual void Use() { m_Used = true; }
-        public virtual void Reset() { m_Used = false; }
-    }
-
-    public class BaseEventData : AbstractEventData
+    public class BaseEventData
     {
         readonly EventSystem m_EventSystem;
         public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-        public GameObject selectedObject
-        {
-            get => m_EventSystem ? m_EventSystem.currentSelectedGameObject : null;
-            set { if (m_EventSystem) m_EventSystem.SetSelectedGameObject(value, this); }
-        }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public enum InputButton { Left = 0 }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-        public int pointerId { get; set; } = -1;
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
         public InputButton button { get; set; }
-        public int clickCount { get; set; }
-        public float clickTime { get; set; }
-        public bool dragging { get; set; }
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
     }
 
     public interface IEventSystemHandler { }

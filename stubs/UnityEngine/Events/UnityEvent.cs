@@ -14,8 +14,6 @@ namespace UnityEngine.Events
         internal List<Delegate> Calls => calls ?? (calls = new List<Delegate>());
 
         protected void Add(Delegate d) { if (d != null) Calls.Add(d); }
-        protected void Remove(Delegate d) { Calls.RemoveAll(c => c.Equals(d)); }
-        public void RemoveAllListeners() { Calls.Clear(); }
     }
 
     [Serializable]
@@ -23,16 +21,13 @@ namespace UnityEngine.Events
     {
         public UnityEvent() { }
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() { foreach (Delegate d in Calls.ToArray()) ((UnityAction)d)(); }
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public UnityEvent() { }
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) { foreach (Delegate d in Calls.ToArray()) ((UnityAction<T0>)d)(arg0); }
     }
 }

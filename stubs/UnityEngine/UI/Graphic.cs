@@ -19,13 +19,11 @@ namespace UnityEngine.UI
     {
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] Material m_Material;
-        [SerializeField] bool m_RaycastTarget = true;
         [NonSerialized] CanvasRenderer m_CanvasRenderer;
         [NonSerialized] Coroutine fade;
 
         public virtual Color color { get => m_Color; set => m_Color = value; }
         public virtual Material material { get => m_Material; set => m_Material = value; }
-        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public RectTransform rectTransform => transform as RectTransform;
         public CanvasRenderer canvasRenderer => m_CanvasRenderer ?? (m_CanvasRenderer = new CanvasRenderer());
 
@@ -59,7 +57,6 @@ namespace UnityEngine.UI
         [SerializeField] int m_FontSize = 14;
 
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
-        public int fontSize { get => m_FontSize; set => m_FontSize = value; }
 
         public virtual float preferredWidth
         {
@@ -90,10 +87,8 @@ namespace UnityEngine.UI
     public class Shadow : UIBehaviour
     {
         [SerializeField] Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
-        [SerializeField] Vector2 m_EffectDistance = new Vector2(1f, -1f);
 
         public Color effectColor { get => m_EffectColor; set => m_EffectColor = value; }
-        public Vector2 effectDistance { get => m_EffectDistance; set => m_EffectDistance = value; }
     }
 
     public class Outline : Shadow { }
