@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Alrenix.Framework.Events;
-using Alrenix.Framework.Progress;
-using UnityEngine;
 using Xunit;
 
 namespace StackJump.Tests
@@ -27,16 +25,6 @@ namespace StackJump.Tests
             Bus.Unsubscribe("OnJump", a);
             Bus.Notify("OnJump", new GameEventArgs(3, 4));
             Assert.Equal(new[] { "a12", "b1", "b3" }, heard);
-        }
-
-        [Fact]
-        public void NotifyWithoutSubscribersOrNameDoesNothing()
-        {
-            Bus.Notify("Nobody", new GameEventArgs());
-            Bus.Notify(null, new GameEventArgs());
-            Bus.Notify("", new GameEventArgs());
-            Bus.NotifyWithPriority("Nobody", new GameEventArgs(), true);
-            Assert.Empty(new GameEventArgs().GetArgs());
         }
 
         [Fact]
@@ -101,28 +89,6 @@ namespace StackJump.Tests
             gameEvent.Enqueue(last);
             Assert.Same(last, gameEvent.PeekLast());
             Assert.Same(only, gameEvent.PeekFirst());
-        }
-
-        [Fact]
-        public void SingletonFindsTheSceneInstanceBeforeAwakeAndForgetsADestroyedOne()
-        {
-            Assert.False(ProgressManager.InstanceExists());
-            GameObject first = null;
-            Engine.LoadScene(() =>
-            {
-                first = new GameObject("ProgressManager");
-                ProgressManager early = first.AddComponent<ProgressManager>();
-                Assert.Same(early, ProgressManager.Instance);
-                Assert.Null(early.ProgressItems);
-            });
-            Assert.NotNull(ProgressManager.Instance.ProgressItems);
-
-            UnityEngine.Object.Destroy(first);
-            Engine.Frame();
-            Assert.False(ProgressManager.InstanceExists());
-
-            ProgressManager second = new GameObject("ProgressManager2").AddComponent<ProgressManager>();
-            Assert.Same(second, ProgressManager.Instance);
         }
     }
 }

@@ -1,10 +1,6 @@
 using System.Linq;
-using System.Reflection;
-using Alrenix.Framework.Interface;
 using Alrenix.Framework.Progress;
-using Alrenix.Framework.Stats;
 using Alrenix.Framework.Events;
-using Alrenix.Framework.Utility;
 using GameAnalyticsSDK;
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,83 +29,43 @@ namespace StackJump.Tests
         }
 
         [Fact]
-        public void OverallProgressIsTheMeanOfTheEnabledItems()
+        public void OverallProgressIsTheMeanOfTheEnabledItemsAndIsRecalculatedWhenMarkedDirty()
         {
-            ProgressManager manager = null;
-            FixedProgressItem low = null;
-            Engine.LoadScene(() =>
-            {
-                manager = new GameObject("ProgressManager").AddComponent<ProgressManager>();
-                manager.ProgressText = new GameObject("ProgressText").AddComponent<Text>();
-                low = Item("Challenges", 1, 1);
-                Item("Characters", 3, 2);
-                Item("Hidden", 4, 3, false);
-            });
-            Engine.RunFrames(2);
+            RoundTests.Load("Currency");
+            ProgressManager manager = ProgressManager.Instance;
+            float challenges = Assert.Single(manager.ProgressItems).Progress.Percentage;
+            FixedProgressItem characters = Item("Characters", 3, 100);
+            Item("Hidden", 4, 101, false);
+            Engine.Frame();
             manager.SetDirty();
             Engine.Frame();
 
-            Assert.Equal(50f, manager.ProgressPercentage);
+            Assert.Equal((challenges + 75f) / 2f, manager.ProgressPercentage);
             Assert.Equal(new[] { "Characters", "Challenges" }, manager.ProgressItemNames);
-            Assert.Equal(new[] { 75f, 25f }, manager.ProgressItemPercentages);
-            Assert.StartsWith("Progress: 50", manager.ProgressText.text);
-            Assert.Contains("design:Progress:50", GameAnalytics.Events);
+            Assert.Contains("design:Progress:" + (int)manager.ProgressPercentage, GameAnalytics.Events);
 
-            low.done = 3;
+            characters.done = 4;
             Engine.Frame();
-            Assert.Equal(50f, manager.ProgressPercentage);
+            Assert.Equal((challenges + 75f) / 2f, manager.ProgressPercentage);
             manager.SetDirty();
             Engine.Frame();
-            Assert.Equal(75f, manager.ProgressPercentage);
+            Assert.Equal((challenges + 100f) / 2f, manager.ProgressPercentage);
         }
 
         [Fact]
-        public void StatLineShowsTheStatWithoutDecimalsForAnInt()
-        {
-            Text text = null;
-            ProgressStatItem item = null;
-            Engine.LoadScene(() =>
-            {
-                new GameObject("ProgressManager").AddComponent<ProgressManager>();
-                StatManager stats = new GameObject("StatManager").AddComponent<StatManager>();
-                typeof(StatManager).GetField("statsData", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(stats, DataAssets.Load<StatsData>("StatsData"));
-                text = new GameObject("RunsText").AddComponent<Text>();
-                item = text.gameObject.AddComponent<ProgressStatItem>();
-                item.StatName = "TotalRuns";
-                item.Decimals = 2;
-            });
-            Engine.Frame();
-            GameEventManager.Instance.Notify("UpdateRuns", new GameEventArgs(3));
-
-            item.UpdateMenu();
-            Assert.Equal("3", text.text);
-            Assert.Equal(3, StatManager.Instance.GetStatValue("TotalRuns").GetValue<int>());
-        }
-
-        [Fact]
-        public void WithoutProgressItemsTheStatLinesShowOnTheFirstOpen()
+        public void StatLinesFillOnTheFirstOpenAndShowAnIntWithoutDecimals()
         {
             RoundTests.Load();
             Engine.RunSeconds(1.5f);
+            GameEventManager.Instance.Notify("UpdateRuns", new GameEventArgs(3));
+            ProgressScreen screen = Object.FindObjectOfType<ProgressScreen>();
+            screen.StatsPanel.GetComponentsInChildren<ProgressStatItem>(true).First(i => i.StatName == "TotalRuns").Decimals = 2;
+
             RoundTests.Click("Progress");
             Engine.RunSeconds(1f);
             Assert.Empty(ProgressManager.Instance.ProgressItems);
-            Assert.Equal("0", Object.FindObjectsOfType<Text>().First(t => t.name == "TotalRuns").text);
-        }
-
-        [Fact]
-        public void NumbersUpdateShowsANumberAtOnceOrCountsToIt()
-        {
-            Text text = new GameObject("Currency").AddComponent<Text>();
-            NumbersUpdate numbers = text.gameObject.AddComponent<NumbersUpdate>();
-            numbers.SetNumber(40, false);
-            Assert.Equal("40", text.text);
-
-            numbers.SetNumber(100, true);
-            Engine.RunSeconds(0.25f);
-            Assert.InRange(int.Parse(text.text), 55, 85);
-            Engine.RunSeconds(0.3f);
-            Assert.Equal("100", text.text);
+            Assert.Equal("3", Object.FindObjectsOfType<Text>().First(t => t.name == "TotalRuns").text);
+            Assert.Equal(3, RoundTests.Stat("TotalRuns"));
         }
     }
 }

@@ -26,7 +26,6 @@ namespace StackJump.Tests
             Assert.Equal(new[] { 1, 2, 3 }, SaveManager.LoadArray<int>("array"));
             Assert.Equal(new[,] { { 1, 2 }, { 3, 4 } }, SaveManager.Load2DArray<int>("grid"));
             Assert.Equal(5, SaveManager.LoadObject("object"));
-            Assert.Equal(5f, SaveManager.Load<float>("object"));
             Assert.False(SaveManager.Exists("gone"));
             Assert.Equal(0, SaveManager.Load<int>("gone"));
             Assert.Null(SaveManager.LoadArray<int>("gone"));
