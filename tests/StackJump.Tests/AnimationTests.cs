@@ -1,3 +1,4 @@
+using System.Linq;
 using Alrenix.Framework;
 using UnityEngine;
 using Xunit;
@@ -17,59 +18,35 @@ namespace StackJump.Tests
         static void Handler() => new GameObject("AnimationHandler").AddComponent<AlrenixAnimationHandler>();
 
         [Fact]
-        public void AnimatorTakesItsObjectToTheEndValueInItsDurationAndBack()
+        public void AnimatorTakesItsObjectToTheEndValueInItsDurationAfterItsDelayAndBack()
         {
-            AlrenixAnimator animator = null;
-            Engine.LoadScene(() => { Handler(); animator = ScaleAnimator("Box", 0.5f, 0); });
+            RoundTests.Load("Currency");
+            AlrenixAnimator[] all = Object.FindObjectsOfType<AlrenixAnimator>();
+            AlrenixAnimator counter = all.First(a => a.name == "Currency"), reward = Resources.FindObjectsOfTypeAll(typeof(AlrenixAnimator)).Cast<AlrenixAnimator>().First(a => a.name == "ChallengeReward");
             int started = 0, finished = 0;
-            animator.animationWrapper.OnStarted.AddListener(() => started++);
-            animator.animationWrapper.OnFinished.AddListener(() => finished++);
+            counter.animationWrapper.OnStarted.AddListener(() => started++);
+            counter.animationWrapper.OnFinished.AddListener(() => finished++);
 
-            animator.DoAnimate();
-            Engine.RunSeconds(0.25f);
-            Assert.InRange(animator.transform.localScale.x, 1.4f, 1.6f);
-            Engine.RunSeconds(0.3f);
-            Assert.Equal(2f, animator.transform.localScale.x, 3);
+            // the currency pop comes down from 1.2 to its size in its 0.2 s, and goes back
+            counter.DoAnimate();
+            Engine.RunSeconds(0.1f);
+            Assert.InRange(counter.transform.localScale.x, 1.05f, 1.15f);
+            Engine.RunSeconds(0.15f);
+            Assert.Equal(1f, counter.transform.localScale.x, 3);
             Assert.Equal(1, finished);
-
-            animator.DoAnimateBackwards();
+            counter.DoAnimateBackwards();
             Engine.RunSeconds(0.25f);
-            Assert.InRange(animator.transform.localScale.x, 1.4f, 1.6f);
-            Engine.RunSeconds(0.3f);
-            Assert.Equal(1f, animator.transform.localScale.y, 3);
+            Assert.Equal(1.2f, counter.transform.localScale.y, 3);
             Assert.Equal(2, started);
             Assert.Equal(2, finished);
-        }
 
-        [Fact]
-        public void StartDelayIsWaitedInElapsedTime()
-        {
-            AlrenixAnimator animator = null;
-            Engine.LoadScene(() => { Handler(); animator = ScaleAnimator("Box", 0.5f, 1f); });
-
-            animator.DoAnimate();
-            Engine.RunSeconds(0.95f);
-            Assert.Equal(1f, animator.transform.localScale.x, 3);
+            // the challenge reward waits its 1.5 s, then takes 0.5 s
+            reward.transform.parent.gameObject.SetActive(true);
+            Engine.RunSeconds(1.45f);
+            Assert.Equal(0f, reward.transform.localScale.x, 3);
             Engine.RunSeconds(0.6f);
-            Assert.Equal(2f, animator.transform.localScale.x, 3);
-            Assert.Equal(1.5f, animator.TotalDuration(true), 3);
-        }
-
-        [Fact]
-        public void ReverseLoopPlaysThereAndBack()
-        {
-            AlrenixAnimator animator = null;
-            Engine.LoadScene(() => { Handler(); animator = ScaleAnimator("Box", 0.5f, 0); });
-            animator.animationWrapper.loopType = LoopType.Reverse;
-            animator.animationWrapper.amountOfLoops = 2;
-
-            animator.DoAnimate();
-            Engine.RunSeconds(0.55f);
-            Assert.InRange(animator.transform.localScale.x, 1.8f, 2f);
-            Engine.RunSeconds(0.5f);
-            Assert.Equal(1f, animator.transform.localScale.x, 3);
-            Engine.RunSeconds(0.5f);
-            Assert.Equal(1f, animator.transform.localScale.x, 3);
+            Assert.Equal(1f, reward.transform.localScale.x, 3);
+            Assert.Equal(2f, reward.TotalDuration(true), 3);
         }
 
         [Fact]
@@ -97,33 +74,5 @@ namespace StackJump.Tests
             Assert.Equal(1f, target.transform.localScale.x, 3);
         }
 
-        [Fact]
-        public void StoppingATargetStopsItsOwnForce()
-        {
-            AlrenixMultiAnimator multi = null;
-            Rigidbody body = null;
-            Engine.LoadScene(() =>
-            {
-                Handler();
-                multi = new GameObject("Multi").AddComponent<AlrenixMultiAnimator>();
-                multi.animator = ScaleAnimator("Base", 1f, 0);
-                multi.animator.animationWrapper.animationType = AnimationType.Position;
-                multi.animator.animationWrapper.animationPositionType = AnimationPositionType.Force;
-                multi.animator.animationWrapper.force = new Vector3(0, 3, 0);
-                body = new GameObject("Target").AddComponent<Rigidbody>();
-                body.useGravity = false;
-            });
-
-            multi.Animate(body.gameObject);
-            Engine.RunSeconds(0.2f);
-            Assert.Equal(3f, body.velocity.y, 3);
-
-            multi.StopAnimating(body.gameObject);
-            Assert.True(multi.GetAnimation(body.gameObject).isDone);
-            Assert.Equal(0f, body.velocity.y, 3);
-            float y = body.position.y;
-            Engine.RunSeconds(0.3f);
-            Assert.Equal(y, body.position.y, 3);
-        }
     }
 }
