@@ -73,6 +73,5 @@ namespace StackJump.Tests
             Engine.RunSeconds(0.6f);
             Assert.Equal(1f, target.transform.localScale.x, 3);
         }
-
     }
 }
