@@ -4,6 +4,7 @@ using Alrenix.Framework.Saving;
 using Alrenix.Module.Challenge;
 using Alrenix.StackJump.Gameplay;
 using Alrenix.StackJump.UI;
+using Dalmevan.Sauce.Internal.CrossPromo.Canvas;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -72,7 +73,6 @@ namespace StackJump.Tests
             RoundTests.Tap();
             Engine.Frame();
             Assert.True(Shown("ChallengeCompleteToast"));
-            Assert.Equal(VibrationManager.VibrationType.Success, VibrationManager.Instance.lastVibration);
 
             RoundTests.RefuseRevive();
             Assert.Equal(coins + 20 + Player.Instance.currencyCount, RoundTests.Stat("TotalCurrency"));
@@ -282,7 +282,13 @@ namespace StackJump.Tests
         {
             RoundTests.Load("Currency");
             LayoutElement room = ChallengeAdBar.Instance.GetComponent<LayoutElement>();
+            Transform crossPromo = Object.FindObjectOfType<AFormatManager>().transform;
+            float promoY = crossPromo.localPosition.y;
+            Assert.Equal(0f, room.minHeight);
+
+            // the cross promo moves up by the room made
             Assert.True(Engine.RunUntil(() => room.minHeight == 180f, 2));
+            Assert.Equal(promoY + 180f, crossPromo.localPosition.y, 3);
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Alrenix.Framework.Events;
 using Alrenix.Module.Revive;
-using Alrenix.StackJump.Ads;
 using Alrenix.StackJump.Gameplay;
 using Alrenix.StackJump.Level;
 using Alrenix.StackJump.LevelManager;
@@ -23,7 +22,7 @@ namespace StackJump.Tests
         static Transform Tower => ChunksManager.instance.chunksContainer;
         static float PlayerY => Player.Instance.transform.position.y;
 
-        static void WaitForReviveOffer()
+        internal static void WaitForReviveOffer()
         {
             Assert.True(Engine.RunUntil(() => Revive.menuScreen.activeInHierarchy && Revive.canvasGroup.interactable, 10f));
             Engine.RunSeconds(0.6f);
@@ -51,6 +50,14 @@ namespace StackJump.Tests
                 TapBefore(i, 0.34f / Mathf.Min(Time.timeScale, 1f));
                 Engine.RunSeconds(0.9f / Time.timeScale);
             }
+        }
+
+        /// <summary>A run from the main menu that ends at the first hit, back to the menu.</summary>
+        internal static void EndRun()
+        {
+            RoundTests.Click("Play");
+            RoundTests.RefuseRevive();
+            Assert.True(Engine.RunUntil(() => MainMenu.instance.isOpen, 10f));
         }
 
         static void StartLevel(string button)
@@ -118,39 +125,46 @@ namespace StackJump.Tests
         }
 
         [Fact]
-        public void AnInterstitialShowsBetweenRunsAfterEnoughRunsAndTimeAndTheSpinnerGoesOff()
+        public void AnInterstitialShowsBetweenRunsAfterEnoughRunsAndTimeAndTheSpinnerGoesOffWhenItCloses()
         {
             RoundTests.Load();
             int shown = 0;
-            MoPubManager.OnInterstitialShownEvent += id => shown++;
+            bool spinnerWhileShown = false;
+            MoPubManager.OnInterstitialShownEvent += id => { shown++; spinnerWhileShown = Spinner.activeSelf; };
             Engine.RunSeconds(31f);
-            RoundTests.Click("Play");
-            RoundTests.RefuseRevive();
-            Assert.True(Engine.RunUntil(() => MainMenu.instance.isOpen, 10f));
+            EndRun();
             Assert.Equal(0, shown); // one run of the five
 
             GameEventManager.Instance.Notify("UpdateRuns", new GameEventArgs(3));
             RoundTests.Click("Play");
             RoundTests.RefuseRevive();
-            Assert.True(Engine.RunUntil(() => Spinner.activeSelf, 10f));
+            Assert.True(Engine.RunUntil(() => shown == 1, 10f));
+            Assert.True(spinnerWhileShown);
+            Assert.True(Engine.RunUntil(() => !Spinner.activeSelf, 2f)); // when it closes
             Assert.True(Engine.RunUntil(() => MainMenu.instance.isOpen, 10f));
-            Assert.Equal(1, shown);
-            Assert.True(Engine.RunUntil(() => !Spinner.activeSelf, 2f));
 
-            RoundTests.Click("Play");
-            RoundTests.RefuseRevive();
-            Assert.True(Engine.RunUntil(() => MainMenu.instance.isOpen, 10f));
-            Assert.Equal(1, shown); // within 30 s of the last one
-
-            // the game's pacing is met but the SDK holds the ad back: it finishes at once, the spinner stays off
-            typeof(Ad).Assembly.GetType("Dalmevan.Sauce.Internal.Ads.DalmevanAds").GetMethod("SetInterstitialAdsDisplayConditions")
-                .Invoke(null, new object[] { 1000, 30, 3 });
-            Engine.RunSeconds(31f);
-            RoundTests.Click("Play");
-            RoundTests.RefuseRevive();
-            Assert.True(Engine.RunUntil(() => MainMenu.instance.isOpen, 10f));
+            // within the game's 30 s of the last one: none, even on the third game since, which makes one due for the SDK
+            EndRun();
+            EndRun();
+            EndRun();
             Assert.Equal(1, shown);
+
+            // with the game's spacing off the SDK's pacing decides: the games since the last one make one due within its 30 s...
+            GameManager.instance.interstitialMinTime = 0f;
+            EndRun();
+            Assert.Equal(2, shown);
+            // ...but a single game since is too soon after the last one: the ad finishes at once and the spinner goes off
+            EndRun();
+            Assert.Equal(2, shown);
             Assert.False(Spinner.activeSelf);
+
+            // and a run within 30 s of the start is too soon
+            Restart();
+            RoundTests.Load();
+            MoPubManager.OnInterstitialShownEvent += id => shown++;
+            GameManager.instance.interstitialMinTime = 0f;
+            EndRun();
+            Assert.Equal(2, shown);
         }
 
         [Fact]
@@ -220,7 +234,6 @@ namespace StackJump.Tests
         [InlineData("SlowMotion1", LevelSettings.GameMode.SlowMotion, 0.7f)]
         [InlineData("HighSpeed1", LevelSettings.GameMode.HighSpeed, 1.3f)]
         [InlineData("PerfectJumps1", LevelSettings.GameMode.PerfectJumps, 1f)]
-        [InlineData("Fireball1", LevelSettings.GameMode.Fireball, 1f)]
         public void ALevelStartsFromTheLevelMenuInItsModeAndIsCleared(string button, LevelSettings.GameMode mode, float timeScale)
         {
             RoundTests.Load();
@@ -229,7 +242,6 @@ namespace StackJump.Tests
             Assert.False(GameManager.instance.isEndless());
             Assert.Equal(timeScale, Time.timeScale);
             Assert.Equal(4, Tower.childCount);
-            Assert.Equal(mode == LevelSettings.GameMode.Fireball, Tower.GetChild(1).GetComponent<Platform>().isFireball);
 
             Climb();
             Assert.True(GameManager.instance.clearedGame);

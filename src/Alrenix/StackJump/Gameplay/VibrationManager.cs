@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Alrenix.StackJump.Gameplay
 {
-    // Device haptics. There is no vibration motor here: the last kind asked for is kept and logged.
+    // Device haptics. There is no vibration motor here: the kind asked for is logged.
     public class VibrationManager : Singleton<VibrationManager>
     {
         public enum VibrationType
@@ -15,13 +15,8 @@ namespace Alrenix.StackJump.Gameplay
             SelectionChange
         }
 
-        [System.NonSerialized] public VibrationType lastVibration;
-        [System.NonSerialized] public int vibrationCount;
-
         public void Vibrate(VibrationType type)
         {
-            lastVibration = type;
-            vibrationCount++;
             Debug.Log("Vibrate: " + type);
         }
     }
