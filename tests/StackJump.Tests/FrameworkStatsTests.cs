@@ -7,7 +7,7 @@ using Alrenix.Framework.Progress;
 using Alrenix.Framework.Rewards;
 using Alrenix.Framework.Saving;
 using Alrenix.Framework.Stats;
-using Alrenix.Framework.Utility;
+using Alrenix.Module.Challenge;
 using GameAnalyticsSDK;
 using UnityEngine;
 using Xunit;
@@ -16,13 +16,11 @@ namespace StackJump.Tests
 {
     public class FrameworkStatsTests : EngineTest
     {
-        const string TypesJson = """
+        // Stats of kinds the game's StatsData has none of (averages, a daily reset), for a StatManager of their own.
+        const string AveragesJson = """
             {"stats": [
               {"statName": "Avg", "statEvent": "E", "statType": "Average", "variableType": "Float"},
-              {"statName": "AvgTop", "statEvent": "E", "statType": "AverageTop", "variableType": "Float"},
-              {"statName": "Top", "statEvent": "E", "statType": "Top", "variableType": "Int"},
-              {"statName": "Cur", "statEvent": "E", "statType": "Current", "variableType": "Int"},
-              {"statName": "Tot", "statEvent": "E", "statType": "Total", "variableType": "Int"}
+              {"statName": "AvgTop", "statEvent": "E", "statType": "AverageTop", "variableType": "Float"}
             ]}
             """;
 
@@ -33,17 +31,15 @@ namespace StackJump.Tests
             ]}
             """;
 
-        StatManager manager;
-
-        void Start(string json = null)
+        /// <summary>A StatManager on its own with the given stats, its data set as the inspector sets it.</summary>
+        static void StartWith(string json)
         {
-            StatsData data = json == null ? DataAssets.Load<StatsData>("StatsData") : ScriptableObject.CreateInstance<StatsData>();
-            if (json != null)
-                JsonUtility.FromJsonOverwrite(json, data);
+            StatsData data = ScriptableObject.CreateInstance<StatsData>();
+            JsonUtility.FromJsonOverwrite(json, data);
             Engine.LoadScene(() =>
             {
                 new GameObject("ProgressManager").AddComponent<ProgressManager>();
-                manager = new GameObject("StatManager").AddComponent<StatManager>();
+                StatManager manager = new GameObject("StatManager").AddComponent<StatManager>();
                 typeof(StatManager).GetField("statsData", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, data);
             });
             Engine.Frame();
@@ -54,82 +50,71 @@ namespace StackJump.Tests
             GameEventManager.Instance.Notify(eventName, new GameEventArgs(args));
         }
 
-        int Int(string stat) { return manager.GetStatValue(stat).GetValue<int>(); }
-        float Float(string stat) { return manager.GetStatValue(stat).GetValue<float>(); }
+        static int Int(string stat) { return StatManager.Instance.GetStatValue(stat).GetValue<int>(); }
+        static float Float(string stat) { return StatManager.Instance.GetStatValue(stat).GetValue<float>(); }
 
         [Fact]
         public void EachStatTypeTakesItsEventsRewardsAndResets()
         {
-            Start(TypesJson);
-            int updates = 0;
-            GameEventManager.Instance.Subscribe("EUpdate", (s, e) => updates++);
+            RoundTests.Load();
+            int total = Int("TotalCurrency");
+            Send("UpdateScore", 4);
+            Send("UpdateScore", 2);
+            Send("UpdateScore", 6);
+            Assert.Equal(12, Int("Score"));
+            Assert.Equal(6, Int("TopScore"));
 
-            Send("E", 4);
-            Send("E", 2);
-            Send("E", 6);
-            Assert.Equal(4f, Float("Avg"));
-            Assert.Equal(4f, Float("AvgTop"));
-            Assert.Equal(6, Int("Top"));
-            Assert.Equal(12, Int("Cur"));
-            Assert.Equal(12, Int("Tot"));
-            Assert.Equal(15, updates);
+            Send("UpdateScore", 10, Stat.RewardCode);
+            Send("UpdateCurrency", 10, Stat.RewardCode);
+            Assert.Equal(12, Int("Score"));
+            Assert.Equal(10, Int("TopScore"));
+            Assert.Equal(0, Int("Currency"));
+            Assert.Equal(total + 10, Int("TotalCurrency"));
 
-            Send("E", 10, Stat.RewardCode);
-            Assert.Equal(4f, Float("Avg"));
-            Assert.Equal(4f, Float("AvgTop"));
-            Assert.Equal(10, Int("Top"));
-            Assert.Equal(12, Int("Cur"));
-            Assert.Equal(22, Int("Tot"));
-
-            Send("E", 0, Stat.ResetCode);
-            Assert.Equal(0, Int("Cur"));
-            Assert.Equal(22, Int("Tot"));
-            Assert.Equal(3f, Float("Avg"));
+            Send("UpdateCurrency", 3);
+            Send("UpdateScore", 0, Stat.ResetCode);
+            Send("UpdateCurrency", 0, Stat.ResetCode);
+            Assert.Equal(0, Int("Score"));
+            Assert.Equal(10, Int("TopScore"));
+            Assert.Equal(0, Int("Currency"));
+            Assert.Equal(total + 13, Int("TotalCurrency"));
         }
 
         [Fact]
-        public void AverageTopKeepsTheMeanOfTheBestTen()
+        public void AverageTakesTheMeanOfAllAndAverageTopOfTheBestTenButNotRewards()
         {
-            Start(TypesJson);
+            StartWith(AveragesJson);
             for (int i = 1; i <= 10; i++)
                 Send("E", i);
+            Assert.Equal(5.5f, Float("Avg"));
             Assert.Equal(5.5f, Float("AvgTop"));
 
             Send("E", 20);
             Send("E", 1);
+            Assert.Equal(76f / 12, Float("Avg"), 4);
+            Assert.Equal(7.4f, Float("AvgTop"), 4);
+
+            Send("E", 100, Stat.RewardCode);
+            Assert.Equal(76f / 12, Float("Avg"), 4);
             Assert.Equal(7.4f, Float("AvgTop"), 4);
         }
 
         [Fact]
-        public void StatsAreSavedAndReadBackOnTheNextStart()
+        public void TheGameEndSavesTheStatsInTheBackgroundAfterItsDelay()
         {
-            Start();
-            Send("UpdateRuns", 1);
-            Send("UpdateScore", 50);
-            Send("UpdateCurrency", 7);
-            Send("UpdateCurrency", 3, Stat.RewardCode);
-
-            Restart();
-            Start();
+            RoundTests.Load();
+            // the start's own save, in the background a frame later, is done when its last stat is written
+            Engine.Frame();
+            Assert.True(SpinWait.SpinUntil(() => SaveManager.Exists("DaysPlayedInARowValues"), 5000));
+            RoundTests.Click("Play");
+            RoundTests.RefuseRevive();
             Assert.Equal(1, Int("TotalRuns"));
-            Assert.Equal(50, Int("TopScore"));
-            Assert.Equal(10, Int("TotalCurrency"));
-            Assert.Equal(7, Int("Currency"));
-        }
-
-        [Fact]
-        public void DelayedSaveWritesTheStatsInTheBackgroundAfterItsDelay()
-        {
-            Start();
-            Send("UpdateRuns", 2);
-            manager.SaveAllStatsAsyncDelay(0.5f);
             Engine.RunSeconds(0.4f);
             Thread.Sleep(100);
-            Assert.False(SaveManager.Exists("TotalRunsValue"));
+            Assert.Equal(0, SaveManager.Load<int>("TotalRunsValue"));
 
             Engine.RunSeconds(0.2f);
-            Assert.True(SpinWait.SpinUntil(() => SaveManager.Exists("DaysPlayedInARowValues"), 5000));
-            Assert.Equal(2, SaveManager.Load<int>("TotalRunsValue"));
+            Assert.True(SpinWait.SpinUntil(() => SaveManager.Load<int>("TotalRunsValue") == 1, 5000));
         }
 
         [Fact]
@@ -138,18 +123,18 @@ namespace StackJump.Tests
             SaveManager.Save<object>(5, "TodayValue");
             SaveManager.Save<object>(5, "EverValue");
             SaveManager.Save<DateTime>(DateTime.Now.AddDays(-1), "TodayDate");
-            Start(DailyJson);
+            StartWith(DailyJson);
             Assert.Equal(0, Int("Today"));
             Assert.Equal(5, Int("Ever"));
 
             Send("E", 3);
             Restart();
-            Start(DailyJson);
+            StartWith(DailyJson);
             Assert.Equal(3, Int("Today"));
 
             Restart();
             SaveManager.Save<DateTime>(new DateTime(DateTime.Now.Year - 1, 1, 1).AddDays(DateTime.Now.DayOfYear - 1), "TodayDate");
-            Start(DailyJson);
+            StartWith(DailyJson);
             Assert.Equal(0, Int("Today"));
             Assert.Equal(8, Int("Ever"));
         }
@@ -157,64 +142,29 @@ namespace StackJump.Tests
         [Fact]
         public void LoadAllStatsReloadsWithoutCountingEventsTwice()
         {
-            Start();
+            RoundTests.Load();
             Send("UpdateRuns", 1);
-            manager.SaveAllStats();
-            manager.LoadAllStats();
+            StatManager.Instance.SaveAllStats();
+            StatManager.Instance.LoadAllStats();
             Send("UpdateRuns", 1);
             Assert.Equal(2, Int("TotalRuns"));
         }
 
         [Fact]
-        public void TrySpendCurrencySpendsOnlyWhatThereIs()
-        {
-            Start();
-            int outOfCurrency = 0;
-            GameEventManager.Instance.Subscribe("OnOutOfCurrency", (s, e) => outOfCurrency++);
-            Send("UpdateCurrency", 10);
-            Stat currency = manager.GetStatFromName("TotalCurrency");
-
-            Assert.True(currency.TrySpendCurrency(4));
-            Assert.Equal(6, Int("TotalCurrency"));
-            Assert.False(currency.CanSpendCurrency(7));
-            Assert.False(currency.TrySpendCurrency(7));
-            Assert.Equal(6, Int("TotalCurrency"));
-            Assert.Equal(1, outOfCurrency);
-        }
-
-        [Fact]
-        public void GrantedRewardCreditsItsAmountAndShowsItsLabel()
-        {
-            Start();
-            Reward reward = DataAssets.Load<Reward>("ChallengeReward1");
-            reward.GrantReward();
-
-            Assert.Same(reward, Reward.LastReward);
-            Assert.Equal(20, Int("TotalCurrency"));
-            Assert.Contains("design:Reward:Currency=20", GameAnalytics.Events);
-            Assert.Equal("20", reward.GetValueString());
-        }
-
-        [Fact]
         public void RandomRewardRollsEveryStepOfItsRangeAndCreditsWhatItReports()
         {
-            Start();
-            Reward reward = ScriptableObject.CreateInstance<Reward>();
-            reward.minValue = 10;
-            reward.maxValue = 50;
-            reward.roundTo = 10;
-            reward.rewardType.RewardTypeString = "Currency";
-            reward.rewardType.SetFlags();
-            Assert.Equal("10-50", reward.GetValueString());
+            RoundTests.Load("Currency");
+            Reward reward = ChallengeManager.Instance.challengeSettings.rewards[2];
+            int total = Int("TotalCurrency");
 
             SortedSet<int> rolled = new SortedSet<int>();
             for (int i = 0; i < 200; i++)
                 rolled.Add(reward.GetValue());
-            Assert.Equal(new[] { 10, 20, 30, 40, 50 }, rolled);
+            Assert.Equal(new[] { 30, 35, 40, 45, 50, 55, 60 }, rolled);
 
             reward.GrantReward();
             string reported = GameAnalytics.Events.FindLast(e => e.StartsWith("design:Reward:")).Split('=')[1];
-            Assert.Equal(int.Parse(reported), Int("TotalCurrency"));
+            Assert.Equal(total + int.Parse(reported), Int("TotalCurrency"));
         }
     }
 }

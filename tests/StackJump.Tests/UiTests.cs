@@ -125,17 +125,19 @@ namespace StackJump.Tests
             Assert.Equal(sound.PanelColor[0], sound.graphic.color);
 
             TapOn("SoundSwitch");
-            Engine.RunSeconds(0.6f);
+            Engine.RunSeconds(0.25f);
             Assert.False(sound.isOn);
             Assert.True(AudioController.IsPlaying("ToggleOff"));
             Assert.Equal(sound.PanelColor[1], sound.graphic.color);
-            Assert.Equal(-80f, Volume(settings, "SFXVolume"));
+            Assert.InRange(Volume(settings, "SFXVolume"), -60f, -20f);
             Assert.Equal(0f, Volume(settings, "MusicVolume"));
 
-            // a drag to the left turns the music off; the tap that ends it does not flip it back
+            // a drag to the left turns the music off while the sound still fades, and both fades end;
+            // the tap that ends the drag does not flip it back
             Slide("MusicSwitch", -100f);
             Engine.RunSeconds(0.6f);
             Assert.False(music.isOn);
+            Assert.Equal(-80f, Volume(settings, "SFXVolume"));
             Assert.Equal(-80f, Volume(settings, "MusicVolume"));
 
             // the main menu's toggle mutes the sound controller
@@ -191,6 +193,7 @@ namespace StackJump.Tests
             LoadFront("Currency");
             int coins = RoundTests.Stat("TotalCurrency");
             Assert.Equal(coins.ToString(), Text("Currency"));
+            Assert.Equal(coins.ToString(), Text("MenuCurrencyText"));
             RoundTests.Click("Play");
             for (int i = 0; i < 6 && Player.Instance.currencyCount == 0; i++)
                 RoundTests.LandOnNext();
