@@ -15,8 +15,8 @@ public class MoPubAndroid : MoPubBase
     const int AdFrames = 30;          // a fullscreen ad plays for half a second
     const float BannerHeight = 50f;   // a 320x50 banner
 
-    static readonly HashSet<string> _loaded = new HashSet<string>();
-    static readonly Dictionary<string, bool> _bannerVisible = new Dictionary<string, bool>();
+    static HashSet<string> _loaded = new HashSet<string>();
+    static Dictionary<string, bool> _bannerVisible = new Dictionary<string, bool>();
     static int _show;                 // number of the fullscreen ad on screen; replies of earlier ones are dropped
     static Action _closeShown;
 

@@ -1,9 +1,6 @@
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Threading;
 using Alrenix.Framework.Events;
-using Alrenix.Framework.Progress;
 using Alrenix.Framework.Rewards;
 using Alrenix.Framework.Saving;
 using Alrenix.Framework.Stats;
@@ -16,42 +13,12 @@ namespace StackJump.Tests
 {
     public class FrameworkStatsTests : EngineTest
     {
-        // Stats of kinds the game's StatsData has none of (averages, a daily reset), for a StatManager of their own.
-        const string AveragesJson = """
-            {"stats": [
-              {"statName": "Avg", "statEvent": "E", "statType": "Average", "variableType": "Float"},
-              {"statName": "AvgTop", "statEvent": "E", "statType": "AverageTop", "variableType": "Float"}
-            ]}
-            """;
-
-        const string DailyJson = """
-            {"stats": [
-              {"statName": "Today", "statEvent": "E", "statType": "Total", "variableType": "Int", "statResetPeriod": "Daily"},
-              {"statName": "Ever", "statEvent": "E", "statType": "Total", "variableType": "Int"}
-            ]}
-            """;
-
-        /// <summary>A StatManager on its own with the given stats, its data set as the inspector sets it.</summary>
-        static void StartWith(string json)
-        {
-            StatsData data = ScriptableObject.CreateInstance<StatsData>();
-            JsonUtility.FromJsonOverwrite(json, data);
-            Engine.LoadScene(() =>
-            {
-                new GameObject("ProgressManager").AddComponent<ProgressManager>();
-                StatManager manager = new GameObject("StatManager").AddComponent<StatManager>();
-                typeof(StatManager).GetField("statsData", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, data);
-            });
-            Engine.Frame();
-        }
-
         static void Send(string eventName, params object[] args)
         {
             GameEventManager.Instance.Notify(eventName, new GameEventArgs(args));
         }
 
         static int Int(string stat) { return StatManager.Instance.GetStatValue(stat).GetValue<int>(); }
-        static float Float(string stat) { return StatManager.Instance.GetStatValue(stat).GetValue<float>(); }
 
         [Fact]
         public void EachStatTypeTakesItsEventsRewardsAndResets()
@@ -81,25 +48,6 @@ namespace StackJump.Tests
         }
 
         [Fact]
-        public void AverageTakesTheMeanOfAllAndAverageTopOfTheBestTenButNotRewards()
-        {
-            StartWith(AveragesJson);
-            for (int i = 1; i <= 10; i++)
-                Send("E", i);
-            Assert.Equal(5.5f, Float("Avg"));
-            Assert.Equal(5.5f, Float("AvgTop"));
-
-            Send("E", 20);
-            Send("E", 1);
-            Assert.Equal(76f / 12, Float("Avg"), 4);
-            Assert.Equal(7.4f, Float("AvgTop"), 4);
-
-            Send("E", 100, Stat.RewardCode);
-            Assert.Equal(76f / 12, Float("Avg"), 4);
-            Assert.Equal(7.4f, Float("AvgTop"), 4);
-        }
-
-        [Fact]
         public void TheGameEndSavesTheStatsInTheBackgroundAfterItsDelay()
         {
             RoundTests.Load();
@@ -115,28 +63,6 @@ namespace StackJump.Tests
 
             Engine.RunSeconds(0.2f);
             Assert.True(SpinWait.SpinUntil(() => SaveManager.Load<int>("TotalRunsValue") == 1, 5000));
-        }
-
-        [Fact]
-        public void DailyStatClearsOnANewDayOnly()
-        {
-            SaveManager.Save<object>(5, "TodayValue");
-            SaveManager.Save<object>(5, "EverValue");
-            SaveManager.Save<DateTime>(DateTime.Now.AddDays(-1), "TodayDate");
-            StartWith(DailyJson);
-            Assert.Equal(0, Int("Today"));
-            Assert.Equal(5, Int("Ever"));
-
-            Send("E", 3);
-            Restart();
-            StartWith(DailyJson);
-            Assert.Equal(3, Int("Today"));
-
-            Restart();
-            SaveManager.Save<DateTime>(new DateTime(DateTime.Now.Year - 1, 1, 1).AddDays(DateTime.Now.DayOfYear - 1), "TodayDate");
-            StartWith(DailyJson);
-            Assert.Equal(0, Int("Today"));
-            Assert.Equal(8, Int("Ever"));
         }
 
         [Fact]

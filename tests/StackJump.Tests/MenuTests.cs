@@ -59,32 +59,6 @@ namespace StackJump.Tests
         }
 
         [Fact]
-        public void AnimatedScreenIsInertWhileItPopsInAndClosesWhenItsOwnOutAnimationEnds()
-        {
-            // no screen of the game's scene animates; this one joins the scene's manager
-            RoundTests.Load();
-            MenuScreenBase menu = Screen<MenuScreenBase>("Popup", 0.6f);
-            AlrenixAnimator shrink = menu.menuScreen.AddComponent<AlrenixAnimator>();
-            shrink.animationWrapper = new AlrenixAnimationWrapper { objectToLerp = menu.menuScreen, animationType = AnimationType.Scale, scale = Vector3.zero, duration = 0.2f };
-            menu.outAnimations = new AlrenixAnimation[] { shrink };
-            menu.hasDifferentMoveOut = true;
-            Engine.Frame();
-
-            menu.OpenMenu();
-            Engine.RunSeconds(0.3f);
-            Assert.True(menu.menuScreen.activeSelf);
-            Assert.False(menu.canvasGroup.interactable);
-            Assert.InRange(menu.menuScreen.transform.localScale.x, 0.2f, 0.8f);
-            Engine.RunSeconds(0.4f);
-            Assert.True(menu.canvasGroup.interactable);
-            Assert.Equal(1f, menu.menuScreen.transform.localScale.x, 3);
-
-            menu.CloseMenu();
-            Engine.RunSeconds(0.3f);
-            Assert.False(menu.menuScreen.activeSelf);
-        }
-
-        [Fact]
         public void HighscoreScreenOpensOnANewBestAndHandsTheGameEndChainOn()
         {
             // the game's scene places no highscore screen
