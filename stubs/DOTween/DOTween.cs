@@ -9,7 +9,7 @@ namespace DG.Tweening
 {
     public enum Ease
     {
-        Unset, OutQuad, INTERNAL_Custom
+        OutQuad, INTERNAL_Custom
     }
 
     public enum LoopType { Restart, Yoyo }
@@ -208,7 +208,7 @@ namespace DG.Tweening
         internal static float Evaluate(Ease e, AnimationCurve curve, float t)
         {
             if (e == Ease.INTERNAL_Custom) return curve != null ? curve.Evaluate(t) : t;
-            return 1f - (1f - t) * (1f - t); // OutQuad, DOTween's default, also for Unset
+            return 1f - (1f - t) * (1f - t); // OutQuad, DOTween's default
         }
     }
 
