@@ -6,7 +6,6 @@ using UnityEngine;
 public class AudioObject
 {
     public string audioID;
-    public bool playing;
 }
 
 public static class AudioController
@@ -18,7 +17,7 @@ public static class AudioController
 
     public static AudioObject Play(string audioID)
     {
-        AudioObject o = new AudioObject { audioID = audioID, playing = true };
+        AudioObject o = new AudioObject { audioID = audioID };
         Playing[audioID] = o;
         Debug.Log("AudioController.Play " + audioID + (muted ? " (muted)" : ""));
         return o;
@@ -26,9 +25,7 @@ public static class AudioController
 
     public static bool Stop(string audioID)
     {
-        AudioObject o;
-        bool wasPlaying = Playing.TryGetValue(audioID, out o);
-        if (wasPlaying) { o.playing = false; Playing.Remove(audioID); }
+        bool wasPlaying = Playing.Remove(audioID);
         Debug.Log("AudioController.Stop " + audioID);
         return wasPlaying;
     }
