@@ -131,6 +131,32 @@ namespace StackJump.Tests
         }
 
         [Fact]
+        public void TheCameraClimbsWithEachLandingAndTheNextRunStartsItFromTheStart()
+        {
+            Load();
+            Transform camera = CameraFollow.instance.transform;
+            Vector3 start = camera.position;
+            Quaternion startRotation = camera.rotation;
+            Click("Play");
+            Engine.RunSeconds(0.6f);
+            Vector3 inRun = camera.position;
+            for (int i = 0; i < 3; i++)
+            {
+                float height = camera.position.y;
+                LandOnNext();
+                Assert.True(camera.position.y > height);
+            }
+
+            RefuseRevive();
+            Assert.True(Engine.RunUntil(() => MainMenu.instance.isOpen, 5f));
+            Assert.Equal(start, camera.position);
+            Assert.Equal(startRotation, camera.rotation);
+            Click("Play");
+            Engine.RunSeconds(0.6f);
+            Assert.Equal(inRun, camera.position);
+        }
+
+        [Fact]
         public void APlatformThatComesInUnderTheRisingPlayerIsLandedOn()
         {
             Load();
