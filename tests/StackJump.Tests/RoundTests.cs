@@ -138,7 +138,7 @@ namespace StackJump.Tests
             Vector3 start = camera.position;
             Quaternion startRotation = camera.rotation;
             Click("Play");
-            Engine.RunSeconds(0.6f);
+            Engine.RunSeconds(0.3f);
             Vector3 inRun = camera.position;
             for (int i = 0; i < 3; i++)
             {
@@ -152,7 +152,7 @@ namespace StackJump.Tests
             Assert.Equal(start, camera.position);
             Assert.Equal(startRotation, camera.rotation);
             Click("Play");
-            Engine.RunSeconds(0.6f);
+            Engine.RunSeconds(0.3f);
             Assert.Equal(inRun, camera.position);
         }
 
