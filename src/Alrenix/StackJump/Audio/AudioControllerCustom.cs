@@ -69,13 +69,12 @@ namespace Alrenix.StackJump.Audio {
         private static string sfxMutedSaveKey = "sfxMutedSaveKey";
 
         private void Start() {
-            musicGroup = mixer.FindMatchingGroups("Music")[0];
-            mixer.GetFloat("MusicVolume", out maxLevel);
-            mixer.SetFloat("MusicVolume", lowMusicLevel);
-
             if (_ != null) {
                 DestroyImmediate(gameObject);
             } else {
+                musicGroup = mixer.FindMatchingGroups("Music")[0];
+                mixer.GetFloat("MusicVolume", out maxLevel);
+                mixer.SetFloat("MusicVolume", lowMusicLevel);
                 _ = this;
                 LoadData();
                 DontDestroyOnLoad(gameObject);

@@ -887,6 +887,7 @@ namespace Alrenix.StackJump.Gameplay
         {
             immediateJump = true;
             Debug.Log("jump while in air");
+            CancelInvoke("ignoreImmediateJump");
             Invoke("ignoreImmediateJump", jumpQueueTimeout);
         }
 

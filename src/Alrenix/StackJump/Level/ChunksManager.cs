@@ -584,7 +584,8 @@ namespace Alrenix.StackJump.Level
         {
             landHeight = idx;
 
-            LevelingManager.Instance.LevelProgress(idx);
+            if (LevelingManager.Instance)
+                LevelingManager.Instance.LevelProgress(idx);
 
             if (LevelingManager.Instance && LevelingManager.Instance.IsLevelingActive && GameManager.instance.gameMode == Alrenix.StackJump.LevelManager.LevelSettings.GameMode.Normal)
             {

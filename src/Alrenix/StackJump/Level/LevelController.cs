@@ -39,6 +39,7 @@ namespace Alrenix.StackJump.Level
             int random = UnityEngine.Random.Range(0, stacks.Count);
             GameObject newPlatform = Instantiate(stacks[random], container);
             newPlatform.transform.position = new Vector3(0, currentY, 0);
+            currentY += 1;
 
             newPlatform.AddComponent<Platform>();
         }
