@@ -44,7 +44,11 @@ public class DalmevanAdsTester : MonoBehaviour
     {
         // InitNetworkAdsButtons iterates _testAdUnits, so the table must be filled first or that
         // loop dereferences null.
+#if UNITY_IOS
+        InitIosTestAdUnits();
+#else
         InitAndroidTestAdUnits();
+#endif
         InitNetworkAdsButtons(); 
     }
 

@@ -119,6 +119,7 @@ namespace Dalmevan.Sauce.Internal.Ads
         protected void OnAdExpiredCallback()
         {
             DebugLog("OnAdExpiredCallback");
+            _loaded = false;
             AutoFetch();
         }
 

@@ -136,6 +136,7 @@ namespace Dalmevan.Sauce.Internal.Ads
         protected void OnAdExpiredCallback()
         {
             DebugLog("OnAdExpiredCallback");
+            _loaded = false;
             AutoFetch();
         }
 

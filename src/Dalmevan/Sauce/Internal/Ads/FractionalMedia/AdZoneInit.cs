@@ -15,6 +15,9 @@ namespace Dalmevan.Sauce.Internal.Ads.FractionalMedia
 
             AndroidJavaClass adZoneInitClassObject = new AndroidJavaClass(adZoneInitClass);
             adZoneInitClassObject.CallStatic("Initialize", activity, debugLog);
+            adZoneInitClassObject.Dispose();
+            activity.Dispose();
+            jc.Dispose();
 
             DalmevanLog.Log("AdZoneInit", "Done");
         }
