@@ -73,5 +73,41 @@ namespace StackJump.Tests
             Engine.RunSeconds(0.6f);
             Assert.Equal(1f, target.transform.localScale.x, 3);
         }
+
+        [Fact]
+        public void ActivatorAnimatesWithItsOverridesAndRelaysStartAndFinish()
+        {
+            AlrenixAnimationActivator onEnable = null, onCall = null;
+            Engine.LoadScene(() =>
+            {
+                Handler();
+                AlrenixMultiAnimator multi = new GameObject("Multi").AddComponent<AlrenixMultiAnimator>();
+                multi.animator = ScaleAnimator("Base", 0.5f, 0);
+                foreach (string name in new[] { "OnEnable", "OnCall" })
+                {
+                    AlrenixAnimationActivator activator = new GameObject(name).AddComponent<AlrenixAnimationActivator>();
+                    activator.multiAnimations = new[] { multi };
+                    activator.duration = 0.2f;
+                    activator.OnEnabledForward = name == "OnEnable";
+                    activator.OnStarted = new AlrenixAnimationActivator.customEvent();
+                    activator.OnFinished = new AlrenixAnimationActivator.customEvent();
+                    if (name == "OnEnable") onEnable = activator; else onCall = activator;
+                }
+            });
+            Engine.RunSeconds(0.25f);
+            Assert.Equal(2f, onEnable.transform.localScale.x, 3);
+
+            // disabled before its first animation, then animated from code
+            onCall.gameObject.SetActive(false);
+            onCall.gameObject.SetActive(true);
+            int started = 0, finished = 0;
+            onCall.OnStarted.AddListener(() => started++);
+            onCall.OnFinished.AddListener(() => finished++);
+            onCall.DoAnimate();
+            Engine.RunSeconds(0.25f);
+            Assert.Equal(2f, onCall.transform.localScale.x, 3);
+            Assert.Equal(1, started);
+            Assert.Equal(1, finished);
+        }
     }
 }

@@ -48,15 +48,15 @@ namespace Alrenix.Framework
 
         private AlrenixAnimationWrapper tempLerp;
         /// <summary>
-        /// One slot per multiAnimations entry, holding the wrapper from the most recent DoAnimate
-        /// call; OnEnable resets every slot to null.
+        /// One slot per multiAnimations entry, holding this object's wrapper from that
+        /// multi-animator; OnEnable and each DoAnimate call fill every slot.
         /// </summary>
         private AlrenixAnimationWrapper[] tempLerps;
 
         /// <summary>
-        /// Start runs once, after the first OnEnable, so tempLerps is already allocated. Its slots
-        /// are still null unless a DoAnimate call filled them first, and null slots are skipped.
-        /// Only wrappers present at this moment get the relay listeners.
+        /// Start runs once, after the first OnEnable, which has filled tempLerps. The multi-animators
+        /// keep these wrappers for this object, so every later call animates the wrappers that
+        /// get the relay listeners here.
         /// </summary>
         void Start()
         {
@@ -83,16 +83,14 @@ namespace Alrenix.Framework
         }
         private void OnEnable()
         {
-            // Reallocating here drops the wrappers stored by earlier DoAnimate calls and
-            // guarantees that Start finds a non-null array.
+            // Creating the wrappers here, before Start and before OnDisable or the OnEnabled
+            // animations reach GetAnimation, gives them the override fields.
             tempLerps = new AlrenixAnimationWrapper[multiAnimations.Length];
             for (int i = 0; i < multiAnimations.Length; i++)
             {
+                tempLerps[i] = multiAnimations[i].CreateAnimation(this.gameObject, curveOffset, delay, duration);
                 if (OnEnabledForward)
                 {
-                    // Animate reaches GetAnimation, which creates a missing wrapper with zero
-                    // overrides, so when OnEnable makes the first wrapper the curveOffset, delay
-                    // and duration fields are not applied.
                     multiAnimations[i].Animate(this.gameObject);
                 }
                 if (OnEnabledBackwards)
