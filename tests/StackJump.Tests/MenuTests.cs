@@ -37,6 +37,11 @@ namespace StackJump.Tests
             MenuSettings settings = Object.FindObjectOfType<MenuSettings>();
             ProgressScreen progress = Object.FindObjectOfType<ProgressScreen>();
             Assert.Same(progress, manager.GetMenuScreen(typeof(ProgressScreen)));
+            MenuFront front = manager.GetMenuScreen<MenuFront>();
+            manager.GoToPreviousScreen();
+            Engine.RunSeconds(0.5f);
+            Assert.Same(front, manager.GetCurrentScreen);
+            Assert.True(front.menuScreen.activeSelf);
 
             RoundTests.Click("Settings");
             Engine.RunSeconds(0.5f);
@@ -56,6 +61,20 @@ namespace StackJump.Tests
             Assert.False(progress.menuScreen.activeSelf);
             Assert.True(settings.menuScreen.activeSelf);
             Assert.Same(settings, manager.GetCurrentScreen);
+        }
+
+        [Fact]
+        public void ScreenPickingAnimationsByNameBesideAnActivatorJoinsTheManager()
+        {
+            RoundTests.Load();
+            MenuScreenBase menu = Screen<MenuScreenBase>("Popup", 0.3f);
+            ((AlrenixAnimator)menu.inAnimations[0]).animationId = "PopIn";
+            menu.menuScreen.AddComponent<AlrenixAnimationActivator>();
+            menu.inAnimationName = menu.outAnimationName = "pop";
+            menu.outAnimations = menu.inAnimations;
+            menu.hasDifferentMoveOut = true;
+            Engine.Frame();
+            Assert.Same(menu, MenuScreenManager.Instance.GetMenuScreen(typeof(MenuScreenBase)));
         }
 
         [Fact]

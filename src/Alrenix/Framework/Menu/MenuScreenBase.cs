@@ -280,7 +280,7 @@ namespace Alrenix.Framework.Menu{
 						AlrenixAnimation[] list = inAnimations[i].GetComponents<AlrenixAnimation> ();
 						for(int j = 0; j < list.Length; j++)
 						{
-							if( ((AlrenixAnimator)list[j]).animationId.ToLower().Contains(inAnimationName.ToLower()))
+							if( list[j] is AlrenixAnimator && ((AlrenixAnimator)list[j]).animationId.ToLower().Contains(inAnimationName.ToLower()))
 							{
 								finalList.Add(list[j]);
 							}
@@ -299,7 +299,7 @@ namespace Alrenix.Framework.Menu{
 						AlrenixAnimation[] list = outAnimations[i].GetComponents<AlrenixAnimation> ();
 						for(int j = 0; j < list.Length; j++)
 						{
-							if(((AlrenixAnimator)list[j]).animationId.ToLower().Contains(outAnimationName.ToLower()))
+							if(list[j] is AlrenixAnimator && ((AlrenixAnimator)list[j]).animationId.ToLower().Contains(outAnimationName.ToLower()))
 							{
 								finalList.Add(list[j]);
 							}

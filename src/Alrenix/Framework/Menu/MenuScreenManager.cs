@@ -66,6 +66,10 @@ namespace Alrenix.Framework.Menu{
 
 		public void GoToPreviousScreen()
 		{
+			if(screensVisitedTrace.FindLast(x => x != currentScreen) == null)
+			{
+				return;
+			}
 			screensVisitedTrace.Remove(currentScreen);
 			currentScreen.CloseMenu();
 			currentScreen = GetLastScreen();
