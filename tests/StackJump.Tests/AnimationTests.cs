@@ -72,6 +72,13 @@ namespace StackJump.Tests
             Assert.Equal(2f, target.transform.localScale.x, 3);
             Engine.RunSeconds(0.6f);
             Assert.Equal(1f, target.transform.localScale.x, 3);
+
+            // stopping all halts the target where it is
+            multi.Animate(target);
+            Engine.RunSeconds(0.25f);
+            multi.StopAllAnimations();
+            Engine.RunSeconds(0.5f);
+            Assert.InRange(target.transform.localScale.x, 1.1f, 1.9f);
         }
 
         [Fact]

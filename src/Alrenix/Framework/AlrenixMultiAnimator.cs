@@ -238,8 +238,10 @@ namespace Alrenix.Framework
         /// </summary>
         public void StopAllAnimations()
         {
-            // Passes null instead of resolving any target's wrapper.
-            animator.StopAnimation(null);
+            foreach (AlrenixAnimationWrapper animation in animations.Values)
+            {
+                animator.StopAnimation(animation);
+            }
         }
     }
 }
