@@ -157,6 +157,8 @@ namespace StackJump.Tests
             Assert.True(AudioController.IsSoundMuted());
             Assert.False(MainMenu.instance.audioToggle.isOn);
 
+            Slide("SoundSwitch", -10f); // a short drag, no swipe
+            Assert.False(sound.isOn);
             Slide("SoundSwitch", 100f);
             Engine.RunSeconds(0.6f);
             Assert.True(sound.isOn);

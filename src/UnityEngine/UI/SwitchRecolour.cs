@@ -67,16 +67,16 @@ public class SwitchRecolour : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
         {
             isDragging = true;
         }
-		// With startPosX 100 and swipeDistance 20, a position right of 80 switches on, and 80 or
-		// less switches off. The isOn checks keep repeated drag events from firing again.
-		if (eventData.position.x > startPosX - (swipeDistance)) {
+		// With startPosX 100 and swipeDistance 20, a position right of 120 switches on, and one left
+		// of 80 switches off. The isOn checks keep repeated drag events from firing again.
+		if (eventData.position.x > startPosX + (swipeDistance)) {
 			if (!switchObject.isOn) {
 
 				ValueChanged(true);
 				GetComponent<AudioToggleTrigger>().PlaySound(true);
 			}
 		}
-		else if (eventData.position.x < startPosX + swipeDistance && switchObject.isOn) {
+		else if (eventData.position.x < startPosX - swipeDistance && switchObject.isOn) {
 			ValueChanged(false);
 			GetComponent<AudioToggleTrigger>().PlaySound(false);
 		}
