@@ -141,6 +141,17 @@ namespace StackJump.Tests
         }
 
         [Fact]
+        public void ACategoryLeftWithOnlyStatCharactersCountsAsAllUnlocked()
+        {
+            Alrenix.StackJump.MainScene.Load();
+            Characters.CharacterSettings.Categories[2].IncludeInUnlockingMachine = true;
+            for (int id = 2; id <= 6; id++)
+                Characters.UnlockSpecific(id, false);
+            Engine.Frame();
+            Assert.True(Alrenix.Framework.Saving.SaveManager.Load<bool>("CharacterModule__allPurchasableCharactersUnlocked"));
+        }
+
+        [Fact]
         public void TheChosenCharacterIsThePlayerOfTheNextRunAndStartAndRandomIsKept()
         {
             RoundTests.Load();
