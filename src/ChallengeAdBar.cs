@@ -71,10 +71,12 @@ public class ChallengeAdBar : MonoBehaviour {
 
 	void Update () 
 	{
+#if UNITY_EDITOR
 		if( Input.GetKeyDown( KeyCode.C ) )
 		{
 			SetHeight(50);
 		}
+#endif
 	}
 
 	public void SetHeight(float height)

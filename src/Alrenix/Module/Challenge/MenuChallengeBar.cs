@@ -281,6 +281,7 @@ namespace Alrenix.Module.Challenge
 
         public void Open(object sender, GameEventArgs args)
         {
+            CancelInvoke("ToggleFalse");
             ToggleEnabled(true);
             for (int i = 0; i < openAnimations.Length; i++)
             {
