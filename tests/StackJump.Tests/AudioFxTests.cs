@@ -1,4 +1,5 @@
 using Alrenix.Framework;
+using Alrenix.Framework.Events;
 using UnityEngine;
 using Xunit;
 
@@ -46,6 +47,16 @@ namespace StackJump.Tests
             Assert.Equal(1, pool.transform.childCount);
             Assert.True(spawned.activeSelf);
             Assert.Equal(new Vector3(-1, 2, 0), spawned.transform.position);
+        }
+
+        [Fact]
+        public void ADestroyedCurrencyDisplayPlaysNoCurrencySound()
+        {
+            RoundTests.Load();
+            Object.Destroy(Object.FindObjectOfType<AudioStatEventTrigger>().gameObject);
+            Engine.Frame();
+            GameEventManager.Instance.Notify("UpdateCurrency", new GameEventArgs(5));
+            Assert.False(AudioController.IsPlaying("CurrencyReward"));
         }
     }
 }

@@ -22,6 +22,11 @@ namespace Alrenix.Framework
             SingletonClass<GameEventManager>.Instance.Subscribe(statEventName, StatEventEndpoint);
         }
 
+        void OnDestroy()
+        {
+            SingletonClass<GameEventManager>.Instance.Unsubscribe(statEventName, StatEventEndpoint);
+        }
+
         private void StatEventEndpoint(System.Object sender, GameEventArgs args)
         {
             // The Default arg is unboxed straight to int, so it must have been stored as a boxed
