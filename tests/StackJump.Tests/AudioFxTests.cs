@@ -47,6 +47,10 @@ namespace StackJump.Tests
             Assert.Equal(1, pool.transform.childCount);
             Assert.True(spawned.activeSelf);
             Assert.Equal(new Vector3(-1, 2, 0), spawned.transform.position);
+            // hiding the pool a moment keeps the particle's own switch on
+            pool.gameObject.SetActive(false);
+            pool.gameObject.SetActive(true);
+            Assert.True(spawned.activeInHierarchy);
         }
 
         [Fact]

@@ -20,7 +20,8 @@ namespace Alrenix.Framework
 			// Cancelling stops a timer from an earlier enable from firing after the object is
 			// re-enabled.
 			CancelInvoke("Disable");
-			this.gameObject.SetActive(false);
+			if (this.gameObject.activeInHierarchy)
+				this.gameObject.SetActive(false);
 		}
 
 		private void Disable()
