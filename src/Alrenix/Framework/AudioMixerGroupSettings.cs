@@ -1,9 +1,9 @@
 /*
  * Keeps an on/off switch for one audio mixer group, saved with Easy Save 2, and applies it to the
  * mixer's exposed parameter named after the group plus "Volume". Awake restores the saved state or
- * saves the default, then takes the mixer's current level as the "on" volume. It sets the volume
- * at once and registers with the manager. Later changes come through ValueChanged, which saves the
- * new state and fades to it.
+ * saves the default, then takes the mixer's current level as the "on" volume (unless it is the off
+ * level). It sets the volume at once and registers with the manager. Later changes come through
+ * ValueChanged, which saves the new state and fades to it.
  */
 using UnityEngine;
 using UnityEngine.Audio;
@@ -41,8 +41,9 @@ namespace Alrenix.Framework
 
             mixerGroup.audioMixer.GetFloat(mixerGroup.name + "Volume", out value);
             // This overwrites the inspector value with the mixer's current level, rounded to a
-            // whole number, so -0.4 becomes 0.
-            valueVolumeOn = Mathf.RoundToInt(value);
+            // whole number, so -0.4 becomes 0, unless an earlier load left the mixer at the off level.
+            if (value != valueVolumeOff)
+                valueVolumeOn = Mathf.RoundToInt(value);
 
             SetVolume(isOn);
 
