@@ -21,12 +21,13 @@ namespace Alrenix.Framework
         public void Spawn(GameObject posToSpawn)
         {
             // The manager fills its list gradually, so the lookup in Start can come back null; the
-            // lookup is retried here before use.
+            // lookup is retried here before use, and nothing spawns while it is still missing.
             if(particlePool == null)
             {
                 particlePool = Singleton<ParticlePoolManager>.Instance.GetParticlePool(particleName);
             }
-            particlePool.SpawnObjectAt(posToSpawn);
+            if(particlePool != null)
+                particlePool.SpawnObjectAt(posToSpawn);
         }
     }
 }
