@@ -385,12 +385,13 @@ namespace Alrenix.Framework.Stats
 		{
 			yield return new WaitForSeconds(delay);
 
+			Dictionary<string, Stat> statsToSave = new Dictionary<string, Stat>(stats);
 			System.Threading.Thread thread = new System.Threading.Thread(delegate ()
 			{
 				System.Threading.Thread.CurrentThread.IsBackground = true;
                 WaitForEndOfFrame eofd = new WaitForEndOfFrame();
 
-                foreach (KeyValuePair<string, Stat> kvp in stats)
+                foreach (KeyValuePair<string, Stat> kvp in statsToSave)
 				{
 					Stat thisStat = kvp.Value;
 					StatValue thisValue = thisStat.value;
