@@ -80,17 +80,17 @@ namespace Alrenix.Framework.Saving
         {
             int intValue = PlayerPrefs.GetInt(identifier);
 
-            if (intValue != 0)
+            if (intValue != 0 || PlayerPrefs.GetInt(identifier, 1) == 0)
                 return intValue;
 
-            string stringValue = PlayerPrefs.GetString(identifier);
+            string stringValue = PlayerPrefs.GetString(identifier, null);
 
-            if (!string.IsNullOrEmpty(stringValue))
+            if (stringValue != null)
                 return stringValue;
 
             float floatValue = PlayerPrefs.GetFloat(identifier);
 
-            if (floatValue != 0.0f)
+            if (floatValue != 0.0f || PlayerPrefs.HasKey(identifier))
                 return floatValue;
 
             return null;
