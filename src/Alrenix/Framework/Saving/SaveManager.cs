@@ -76,7 +76,8 @@ namespace Alrenix.Framework.Saving
 
         public static void DeleteAndStopSaving()
         {
-            saveController.DeleteAll();
+            if (saveController != null)
+                saveController.DeleteAll();
             saveController = null;
             stopSaving = true;
         }
