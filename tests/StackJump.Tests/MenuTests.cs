@@ -78,6 +78,27 @@ namespace StackJump.Tests
         }
 
         [Fact]
+        public void ATransitionLastsAsLongAsTheLongestAnimationOfItsOwnList()
+        {
+            MenuScreenBase menu = null;
+            AlrenixAnimation[] activators = new AlrenixAnimation[2];
+            Engine.LoadScene(() =>
+            {
+                menu = Screen<MenuScreenBase>("Popup", 0.3f);
+                AlrenixMultiAnimator multi = new GameObject("Multi").AddComponent<AlrenixMultiAnimator>();
+                multi.animator = Screen<MenuScreenBase>("Base", 0.5f).inAnimations[0] as AlrenixAnimator;
+                for (int i = 0; i < activators.Length; i++)
+                {
+                    AlrenixAnimationActivator activator = new GameObject("Item" + i).AddComponent<AlrenixAnimationActivator>();
+                    activator.multiAnimations = new[] { multi };
+                    activators[i] = activator;
+                }
+            });
+            Assert.Equal(0.5f, menu.CalculateLongestDuration(activators, false), 3);
+            Assert.Equal(0.3f, menu.CalculateLongestDuration(menu.inAnimations, false), 3);
+        }
+
+        [Fact]
         public void HighscoreScreenOpensOnANewBestAndHandsTheGameEndChainOn()
         {
             // the game's scene places no highscore screen
