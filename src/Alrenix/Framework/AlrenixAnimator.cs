@@ -138,7 +138,7 @@ namespace Alrenix.Framework {
 							Vector2 uiPosition = wrapper.rectTransform.anchoredPosition;
 
 							// Calculate the position depending on whether the isRelative is on or not.
-							Vector2 fromToPosition = wrapper.isRelative ? new Vector2(wrapper.UI_Position.x + uiPosition.x, wrapper.UI_Position.y + uiPosition.y) : (Vector2)wrapper.UI_Position;
+							Vector2 fromToPosition = wrapper.isRelative ? new Vector2(wrapper.UI_Position.x + uiPosition.x, wrapper.UI_Position.y + uiPosition.y) : wrapper.UI_Position;
 
 							// Set the correct start and end positions.
 							wrapper.UI_StartPosition = isTo ? wrapper.rectTransform.anchoredPosition : fromToPosition;
