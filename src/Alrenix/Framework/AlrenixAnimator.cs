@@ -645,8 +645,6 @@ namespace Alrenix.Framework {
 			}
 			wrapper.isDone = true;
 
-			bool returnValue = false;
-
 			if (wrapper != null) {
 				StopCoroutines(wrapper.currentLerps);
 			}
@@ -660,9 +658,7 @@ namespace Alrenix.Framework {
 				wrapper.rigid.velocity = new Vector3(0, 0, 0);
 			}
 
-			returnValue = true;
-
-			return returnValue;
+			return true;
 		}
 
 		/// <summary>
