@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Alrenix.Framework.Utility;
 using Alrenix.Framework.Analytics;
 using Alrenix.Framework.Events;
+using Alrenix.Framework.Stats;
 using System;
 
 
@@ -133,7 +134,7 @@ namespace Alrenix.Framework.Rewards
             LastReward = this;
             int value = GetValue();
 
-            GameEventManager.Instance.Notify("RewardTotal" + rewardType.RewardTypeString, new GameEventArgs(new object[] { value, 492876847 }));
+            GameEventManager.Instance.Notify("RewardTotal" + rewardType.RewardTypeString, new GameEventArgs(new object[] { value, Stat.RewardCode }));
 
             RewardType.GetRewardTypeFromName(GetRewardType()).GrantReward(this);
 
