@@ -113,7 +113,7 @@ namespace Alrenix.Framework.Menu{
 			menuScreen.SetActive(true);
             OnMenuOpen();
 			DisableInteractibility();
-			DoMoveInAniamtions();
+			DoMoveInAnimations();
 
 			yield return Timing.WaitForSeconds(MenuScreenManager.moveDelay);
 
@@ -171,7 +171,7 @@ namespace Alrenix.Framework.Menu{
 			canvasGroup.blocksRaycasts = true;
 		}
 		
-		private void DoMoveInAniamtions()
+		private void DoMoveInAnimations()
 		{
 			AlrenixAnimation currentAnim = null;
 
