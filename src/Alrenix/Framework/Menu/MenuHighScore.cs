@@ -52,9 +52,9 @@ namespace Alrenix.Framework.Menu{
 			this.args = args;
 			int score = (int)args.GetArg(0);
 			int highscore = (int)args.GetArg(1);
-			float currency = highscore;
+			float minReqScore = highscore;
 			int totalRuns = StatManager.Instance.GetStatValue ("TotalRuns").GetValue<int>();
-			CheckScore((int)currency, score, highscore, totalRuns);
+			CheckScore((int)minReqScore, score, highscore, totalRuns);
 		}
 
 		public void OnScreenShotTakenEndPoint(object sender, GameEventArgs args)
