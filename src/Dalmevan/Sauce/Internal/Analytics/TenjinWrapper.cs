@@ -25,7 +25,7 @@ namespace Dalmevan.Sauce.Internal.Analytics
         internal static void TrackTenjinPurchase(UnityEngine.Purchasing.Product product)
         {
             StoreReceipt wrapper =
-                (StoreReceipt) UnityEngine.JsonUtility.FromJson<StoreReceipt>(product.receipt);
+                UnityEngine.JsonUtility.FromJson<StoreReceipt>(product.receipt);
             
             var productId = product.definition.id;
             var currencyCode = product.metadata.isoCurrencyCode;
@@ -35,7 +35,7 @@ namespace Dalmevan.Sauce.Internal.Analytics
             var transactionId = product.transactionID;
             
             GooglePayload googlePayload =
-                (GooglePayload) UnityEngine.JsonUtility.FromJson<GooglePayload>(receiptString);
+                UnityEngine.JsonUtility.FromJson<GooglePayload>(receiptString);
 
             Tenjin.getInstance(TenjinApiKey).Transaction(productId, currencyCode, quantity, unitPrice, transactionId, googlePayload.json, googlePayload.signature);
         }
