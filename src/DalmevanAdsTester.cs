@@ -160,14 +160,14 @@ public class DalmevanAdsTester : MonoBehaviour
     /// </summary>
     private string[] GetFullscreens()
     {
-        List<string> banners = new List<string>();
+        List<string> fullscreens = new List<string>();
         foreach (var testAdUnit in _testAdUnits)
         {
             if (!testAdUnit.Value.InterstitialAdUnit.Equals(string.Empty))
-                banners.Add(testAdUnit.Value.InterstitialAdUnit);
+                fullscreens.Add(testAdUnit.Value.InterstitialAdUnit);
         }
 
-        return banners.ToArray();
+        return fullscreens.ToArray();
     }
     
     /// <summary>
@@ -176,14 +176,14 @@ public class DalmevanAdsTester : MonoBehaviour
     /// </summary>
     private string[] GetRewardedVideos()
     {
-        List<string> banners = new List<string>();
+        List<string> rewardedVideos = new List<string>();
         foreach (var testAdUnit in _testAdUnits)
         {
             if (!testAdUnit.Value.RewardedVideoAdUnit.Equals(string.Empty))
-                banners.Add(testAdUnit.Value.RewardedVideoAdUnit);
+                rewardedVideos.Add(testAdUnit.Value.RewardedVideoAdUnit);
         }
 
-        return banners.ToArray();
+        return rewardedVideos.ToArray();
     }
 
     private void InitNetworkAdsButtons()
