@@ -258,24 +258,24 @@ namespace Alrenix.Module.Challenge
     {
       int challengeIndex = (int)args.GetArg(0);
       int challengeIteration = (int)args.GetArg(1);
-      int challengeNumber = (int)args.GetArg(2);
-      int challengeDynamicValue = (int)args.GetArg(3);
-      int challengeProgress = (int)args.GetArg(4);
+      int challengeDynamicValue = (int)args.GetArg(2);
+      int challengeProgress = (int)args.GetArg(3);
+      int challengeNumber = (int)args.GetArg(4);
       string challengeString = (string)args.GetArg(5);
       for(int i = 0; i < challengeViews.Length; i++)
       {
         ChallengeView challengeView = challengeViews[i];
         RecentChallengeDescription = challengeString;
-        challengeView.SetChallenge(challengeString, challengeProgress);
+        challengeView.SetChallenge(challengeString, challengeNumber);
       }  
     
       //Save Challenge
       challengeManager.SaveChallenge(
         challengeIndex, 
         challengeIteration, 
-        challengeNumber, 
         challengeDynamicValue, 
-        challengeProgress
+        challengeProgress, 
+        challengeNumber
       );  
     }
 
@@ -325,13 +325,13 @@ namespace Alrenix.Module.Challenge
     private void HandleProgressChangedEvent(object sender, GameEventArgs args)
     {
       int progress = (int)args.GetArg(0);
-      int changeAmount = (int)args.GetArg(1);
+      int target = (int)args.GetArg(1);
       bool silent = (bool)args.GetArg(2);
 
       for (int i = 0; i < challengeViews.Length; i++)
       {
         ChallengeView challengeView = challengeViews[i];
-        challengeView.SetProgress(progress,changeAmount, silent);
+        challengeView.SetProgress(progress,target, silent);
       }
     }
 
@@ -342,10 +342,10 @@ namespace Alrenix.Module.Challenge
 
       int challengeIndex = (int)args.GetArg(0);
       int challengeIteration = (int)args.GetArg(1);
-      int challengeNumber = (int)args.GetArg(2);
-      int challengeDynamicValue = (int)args.GetArg(3);
-      int challengeProgress = (int)args.GetArg(4);
-      challengeManager.SaveChallenge(challengeIndex, challengeIteration, challengeNumber, challengeDynamicValue, challengeProgress);
+      int challengeDynamicValue = (int)args.GetArg(2);
+      int challengeProgress = (int)args.GetArg(3);
+      int challengeNumber = (int)args.GetArg(4);
+      challengeManager.SaveChallenge(challengeIndex, challengeIteration, challengeDynamicValue, challengeProgress, challengeNumber);
 
       if(challengeManager.challengeSettings.EnableSkipChallenge)
       {
