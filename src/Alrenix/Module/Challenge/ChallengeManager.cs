@@ -112,7 +112,7 @@ namespace Alrenix.Module.Challenge
     private void AddReward(string s)
     {
       int challengeNumber = challengeController.GetChallengeCompleted();
-      GameEventManager.Instance.Notify("RewardTotalCurrency", new GameEventArgs(20 * challengeNumber, 492876847));
+      GameEventManager.Instance.Notify("RewardTotalCurrency", new GameEventArgs(20 * challengeNumber, Stat.RewardCode));
     }
 
     #region challenge setting and getting
@@ -222,7 +222,7 @@ namespace Alrenix.Module.Challenge
         int rewardValue = reward.GetValue();
         challengeRewardValue = rewardValue;
 
-        GameEventManager.Instance.Notify("RewardTotal"+rewardID, new GameEventArgs(rewardValue, 492876847));      
+        GameEventManager.Instance.Notify("RewardTotal"+rewardID, new GameEventArgs(rewardValue, Stat.RewardCode));      
         GameEventManager.Instance.Enqueue(ChallengeEvent.OnChallengeRewardEarned, new GameEventArgs(reward));
       }
     }

@@ -156,7 +156,7 @@ namespace Alrenix.StackJump.Gameplay
 
             if (PlayerPrefs.GetInt("PPFirstTime", 1) == 1)
             {
-                GameEventManager.Instance.Notify("UpdateCurrency", new GameEventArgs(StartCurrency, 492876847));
+                GameEventManager.Instance.Notify("UpdateCurrency", new GameEventArgs(StartCurrency, Stat.RewardCode));
                 PlayerPrefs.SetInt("PPFirstTime", 0);
                 PlayerPrefs.Save();
                 firstOpen = true;
@@ -629,7 +629,7 @@ namespace Alrenix.StackJump.Gameplay
                    CurrencyEnabled())
                 {
                     int newCurrency = Player.Instance.currencyCount + levelCompleteReward;
-                    GameEventManager.Instance.Notify("UpdateCurrency", new GameEventArgs(newCurrency, 492876847));
+                    GameEventManager.Instance.Notify("UpdateCurrency", new GameEventArgs(newCurrency, Stat.RewardCode));
                     CurrencyRewardText.Instance.SetCurrency(levelCompleteReward);
                     StatManager.Instance.SaveAllStatsAsyncDelay(0);
                 }
