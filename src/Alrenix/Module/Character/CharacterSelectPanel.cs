@@ -108,7 +108,7 @@ namespace Alrenix.Module.Character {
                 if (CharacterSelect.instance.scroll.scrollTarget != null) {
                     return;
                 } else {
-                    lastSelectedId = (int)currentItem.CategoryInt;
+                    lastSelectedId = currentItem.CategoryInt;
 
                     if (lastSelectedId != ThemeBuilder.instance.getTheme()) {
                         ThemeBuilder.instance.handleTheme(false, true, currentItem);
@@ -266,7 +266,7 @@ namespace Alrenix.Module.Character {
 
                     if (!Use3DModel) {
 
-                        if (CharacterManager.Instance.CharacterSettings.GetCategoryFromID((int)c.CategoryInt).HideLockedCharacters)
+                        if (CharacterManager.Instance.CharacterSettings.GetCategoryFromID(c.CategoryInt).HideLockedCharacters)
                         {
                             item.Image.sprite = CharacterManager.Instance.CharacterSettings.HiddenCharacterPreview;
                         } else {

@@ -618,7 +618,7 @@ namespace Alrenix.StackJump.Gameplay
 
                 if (fireworks != null)
                 {
-                    GameObject firework = (GameObject)Instantiate(fireworks, Camera.main.transform);
+                    GameObject firework = Instantiate(fireworks, Camera.main.transform);
                     firework.transform.localPosition = fireworks.transform.position;
                 }
 
