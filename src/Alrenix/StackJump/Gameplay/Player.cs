@@ -462,7 +462,7 @@ namespace Alrenix.StackJump.Gameplay
             Platform p = col.gameObject.GetComponent<Platform>();
             if (p) p.targetX = p.transform.position.x;
 
-            if (p && ((int)GameManager.instance.gameMode == 0 || (GameManager.instance.gameMode == LevelSettings.GameMode.PerfectJumps && GameManager.instance.gameStarted)))
+            if (p && (GameManager.instance.gameMode == LevelSettings.GameMode.Standard || (GameManager.instance.gameMode == LevelSettings.GameMode.PerfectJumps && GameManager.instance.gameStarted)))
             {
                 perfectJump = HandlePerfectJump(p);
 

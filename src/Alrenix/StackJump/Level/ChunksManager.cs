@@ -444,7 +444,7 @@ namespace Alrenix.StackJump.Level
                     stack = Alrenix.StackJump.LevelManager.LevelManager.instance.levelSettings.fireball;
                 } else if (ThemeBuilder.instance.HasDirectionBlocks())
                 {
-                    stack = ThemeBuilder.instance.getDirectionBlock((int)levelData.platforms[i].direction == 0 ? -1 : 1);
+                    stack = ThemeBuilder.instance.getDirectionBlock(levelData.platforms[i].direction == LevelData.Direction.Left ? -1 : 1);
                 } else
                 {
                     stack = ThemeBuilder.instance.getRandomThemeBlock();
@@ -485,7 +485,7 @@ namespace Alrenix.StackJump.Level
                 PlatformValues pValues = new PlatformValues();   // We set the speed values here based on the platform definitions in the LevelData
                 pValues.Speed = levelData.platforms[i].speed / timeScale;
                 pValues.Delay = (i >= numPlatforms - 1) ? 0 : levelData.platforms[i + 1].interval; // for next platform
-                pValues.Direction = (int)levelData.platforms[i].direction == 0 ? -1 : 1;
+                pValues.Direction = levelData.platforms[i].direction == LevelData.Direction.Left ? -1 : 1;
                 pValues.DelayAfterLevelStart = 0;
                 pValues.Distance = distanceWay;
 
