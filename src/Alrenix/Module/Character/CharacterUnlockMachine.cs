@@ -69,8 +69,7 @@ namespace Alrenix.Module.Character
 		#region Alrenix.Framework.Menu.MenuScreenBase
 		public bool IsAvailable()
 		{
-			bool AvailableWhenActive = true;
-			return gameObject.activeInHierarchy.Equals(AvailableWhenActive);
+			return gameObject.activeInHierarchy.Equals(true);
 		}
 		public void OpenMenu()
 		{

@@ -431,7 +431,6 @@ namespace Alrenix.StackJump.Gameplay
 
         private bool interstitialCheck()
         {
-            bool check = true;
             int runCount = StatManager.Instance.GetStatValue("TotalRuns").GetValue<int>();
 
             float timeNow = Time.time;
@@ -439,7 +438,7 @@ namespace Alrenix.StackJump.Gameplay
             return runCount >= minRunsForInterstitial &&
                       Dalmevan.Sauce.Internal.Ads.DalmevanAds.IsInterstitialAvailable() &&
                       timeNow - lastInterstitialTime >= interstitialMinTime &&
-                      Alrenix.Framework.Utility.Singleton<Ad>.Instance.AdsEnabled == check;
+                      Alrenix.Framework.Utility.Singleton<Ad>.Instance.AdsEnabled == true;
         }
 
         private void doInterstitialCheck()

@@ -832,8 +832,7 @@ namespace Alrenix.StackJump.Gameplay
 
             yield return new WaitUntil(() =>
             {
-                bool temp = true;
-                return iCanJump == temp;
+                return iCanJump == true;
             });
 
             rb.velocity = Vector3.zero;
