@@ -227,17 +227,17 @@ namespace Alrenix.Module.Revive
 					break;
 				case CanDoRevive.YesHighScore:
 					StatusText.text = "Almost new highscore";
-					int cs = ReviveManager.Instance.CurrentScore;
-					int cr = ReviveManager.Instance.HighScore;
-					StatusBarText.text = cs.ToString() + "/" + cr.ToString();
-					StatusSlider.value = Mathf.Clamp01((float) cs / (float) cr);
+					int currentScore = ReviveManager.Instance.CurrentScore;
+					int highScore = ReviveManager.Instance.HighScore;
+					StatusBarText.text = currentScore.ToString() + "/" + highScore.ToString();
+					StatusSlider.value = Mathf.Clamp01((float) currentScore / (float) highScore);
 					break;
 				case CanDoRevive.YesChallenge:
 					StatusText.text = "Almost completed challenge";
-					int ph = ReviveManager.Instance.CurrentChallengeValue;
-					int pl = ReviveManager.Instance.CurrentChallengeRequired;
-					StatusBarText.text = ph.ToString() + "/" + pl.ToString();
-					StatusSlider.value = Mathf.Clamp01((float) ph / (float) pl);
+					int challengeValue = ReviveManager.Instance.CurrentChallengeValue;
+					int challengeRequired = ReviveManager.Instance.CurrentChallengeRequired;
+					StatusBarText.text = challengeValue.ToString() + "/" + challengeRequired.ToString();
+					StatusSlider.value = Mathf.Clamp01((float) challengeValue / (float) challengeRequired);
 					break;
 			}
 		}
