@@ -59,14 +59,14 @@ namespace Alrenix.StackJump.UI
 
 		public void ClosePrompt()
 		{
-			float id = 0;
+			float delay = 0;
 			foreach (var a in backAnimations)
 			{
-				id = Mathf.Max(a.duration,id);
+				delay = Mathf.Max(a.duration,delay);
 				a.DOPlayBackwards();
 			}
 
-			Invoke("DoClose", id);
+			Invoke("DoClose", delay);
 		}
 
 		void DoClose()
