@@ -155,26 +155,26 @@ namespace Alrenix.StackJump.Themes
 			scoreIndicator.color = t.scoreCounterColor;
 			scoreIndicator.GetComponent<Shadow>().effectColor = t.scoreCounterShadowColor;
 			scoreIndicator.GetComponent<Outline>().effectColor = t.scoreCounterShadowColor;
-			var cl = t.scoreCounterColor;
-			cl.a = 1;
-			var cs = t.scoreCounterShadowColor;
-			cs.a = 1;
-			var ll = t.levelCompleteColor;
-			ll.a = 1;
+			var scoreColor = t.scoreCounterColor;
+			scoreColor.a = 1;
+			var shadowColor = t.scoreCounterShadowColor;
+			shadowColor.a = 1;
+			var levelCompleteColor = t.levelCompleteColor;
+			levelCompleteColor.a = 1;
 			foreach (var spriteRenderer in scoreImages)
 				if (spriteRenderer != null)
-					spriteRenderer.color = cl;
+					spriteRenderer.color = scoreColor;
 			foreach (var pe in scoreParticles)
 				if (pe != null)
-					pe.startColor = cl;
+					pe.startColor = scoreColor;
 			foreach (var spriteRenderer in scoreImagesShadow)
 				if (spriteRenderer != null)
-					spriteRenderer.color = cs;
+					spriteRenderer.color = shadowColor;
 			foreach (var gfx in uiColor)
 				if (gfx != null)
 				{
-					ll.a = gfx.color.a;
-					gfx.color = ll;
+					levelCompleteColor.a = gfx.color.a;
+					gfx.color = levelCompleteColor;
 				}
 
 			if (t.skybox)
