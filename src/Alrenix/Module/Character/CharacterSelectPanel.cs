@@ -291,8 +291,8 @@ namespace Alrenix.Module.Character {
                                 }
                             }
                         }
-                        MeshRenderer[] renderers2 = item.Model.GetComponentsInChildren<MeshRenderer>(true);
-                        foreach (var renderer in renderers2)
+                        MeshRenderer[] meshRenderers = item.Model.GetComponentsInChildren<MeshRenderer>(true);
+                        foreach (var renderer in meshRenderers)
                         {
                             for (int i2 = 0; i2 < renderer.materials.Length; i2++) {
                                 renderer.materials[i2].shader = lockedCharacterMaterial.shader;
