@@ -276,11 +276,11 @@ namespace Alrenix.StackJump.UI
 				}
 
 				CharacterItem item = cs.Characters[i];
-				GameObject obj = Instantiate(characterTile, tileHolder);
-                obj.transform.localPosition = Vector3.zero;
-                obj.transform.localScale = Vector3.one;
+				GameObject tileObject = Instantiate(characterTile, tileHolder);
+                tileObject.transform.localPosition = Vector3.zero;
+                tileObject.transform.localScale = Vector3.one;
 
-				CharacterMenuTile cmt = obj.GetComponent<CharacterMenuTile>();
+				CharacterMenuTile cmt = tileObject.GetComponent<CharacterMenuTile>();
 
                 Color col = ThemeBuilder.instance.getActiveTheme().levelCompleteColor;
 
