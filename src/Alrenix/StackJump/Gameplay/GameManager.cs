@@ -494,13 +494,13 @@ namespace Alrenix.StackJump.Gameplay
             if (isEndless())
             {
                 int newValue = ChunksManager.instance.Score;
-                int oldValue = PlayerPrefs.GetInt("PPHighScore", 0);
+                int highScore = PlayerPrefs.GetInt("PPHighScore", 0);
 
-                if (newValue > oldValue)
-                    oldValue = newValue;
+                if (newValue > highScore)
+                    highScore = newValue;
 
-                int previousValue = PlayerPrefs.GetInt("PPAverageCount", 0);
-                float previousScore = PlayerPrefs.GetFloat("PPAverageScore", 0);
+                int averageCount = PlayerPrefs.GetInt("PPAverageCount", 0);
+                float averageScore = PlayerPrefs.GetFloat("PPAverageScore", 0);
 
                 string todayTimeStr = PlayerPrefs.GetString("PPTodayTime", System.DateTime.Now.ToBinary().ToString());
                 int todayValue = PlayerPrefs.GetInt("PPTodayScore", 0);
@@ -515,12 +515,12 @@ namespace Alrenix.StackJump.Gameplay
                 }
 
                 ChunksManager.instance.previousScore = newValue;
-                ChunksManager.instance.highScore = oldValue;
-                ChunksManager.instance.averageScore = ((previousScore * previousValue) + newValue) / (previousValue + 1);
+                ChunksManager.instance.highScore = highScore;
+                ChunksManager.instance.averageScore = ((averageScore * averageCount) + newValue) / (averageCount + 1);
 
                 PlayerPrefs.SetInt("PPScore", newValue);
-                PlayerPrefs.SetInt("PPHighScore", oldValue);
-                PlayerPrefs.SetInt("PPAverageCount", previousValue + 1);
+                PlayerPrefs.SetInt("PPHighScore", highScore);
+                PlayerPrefs.SetInt("PPAverageCount", averageCount + 1);
                 PlayerPrefs.SetFloat("PPAverageScore", ChunksManager.instance.averageScore);
 
                 GameAnalytics.NewDesignEvent("Score:" + Mathf.RoundToInt(newValue / 5.0f) * 5, newValue);
