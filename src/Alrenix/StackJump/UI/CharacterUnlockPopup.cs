@@ -148,22 +148,22 @@ namespace Alrenix.StackJump.UI
 
         private void DoClose()
         {
-            CharacterItem alreadyShownDialog = GetNextUnlockedPrompt();
+            CharacterItem nextUnlocked = GetNextUnlockedPrompt();
 
             //If there's a character to show, open another prompt (the next character will be fetched from the list)
-            if (alreadyShownDialog != null)
+            if (nextUnlocked != null)
             {
-                bool unlocked = ThemeManager.Instance.UnlockThemeFromCharacter(alreadyShownDialog);
+                bool unlocked = ThemeManager.Instance.UnlockThemeFromCharacter(nextUnlocked);
 
                 if (!unlocked)
                 {
-                    instance.OpenPrompt(alreadyShownDialog);
+                    instance.OpenPrompt(nextUnlocked);
                     if (instance == this)
                         return;//Already showing, just ignore
                 }
                 else
                 {
-                    themeInstance.OpenPrompt(alreadyShownDialog);
+                    themeInstance.OpenPrompt(nextUnlocked);
                     if (themeInstance == this)
                         return;
                 }
