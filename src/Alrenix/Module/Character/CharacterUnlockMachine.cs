@@ -135,11 +135,11 @@ namespace Alrenix.Module.Character
 			{
 				i.enabled = true;
 			}
-			if (spinc != null)
-				StopCoroutine(spinc);
-			spinc = StartCoroutine(SpinCoroutine(degrees));
+			if (spinRoutine != null)
+				StopCoroutine(spinRoutine);
+			spinRoutine = StartCoroutine(SpinCoroutine(degrees));
 		}
-		Coroutine spinc = null;
+		Coroutine spinRoutine = null;
 		IEnumerator SpinCoroutine(float degrees)
 		{
 			float time = 100f; //total time
@@ -154,7 +154,7 @@ namespace Alrenix.Module.Character
 				yield return new WaitForEndOfFrame();
 				i += stepsAtOnce;
 			}
-			spinc = null;
+			spinRoutine = null;
 			OnSpinEnd();
 			yield return new WaitForSeconds(1f);
 			isWaitingForClose = true;

@@ -47,7 +47,7 @@ namespace Alrenix.StackJump.Gameplay
         }
 
         public float collisionForce = 1500f;
-        Collider c;
+        Collider playerCollider;
 
         private WaitForSeconds jumpDelay = new WaitForSeconds(0.3f);
 
@@ -172,7 +172,7 @@ namespace Alrenix.StackJump.Gameplay
 
             rb = GetComponent<Rigidbody>();
 
-            c = GetComponent<Collider>();
+            playerCollider = GetComponent<Collider>();
 
             //Cache eye positions
             eyesPositions = new float[eyes.Length];
