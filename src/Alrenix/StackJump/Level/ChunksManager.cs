@@ -635,8 +635,7 @@ namespace Alrenix.StackJump.Level
         public Bounds calculateContainerBoundsEndless()
         {
             Vector3 center = chunksContainer.GetChild(1).position + currentPlatformsCount * Vector3.up * 0.5f;
-            Bounds bounds = new Bounds(center, Vector3.up * currentPlatformsCount);
-            return bounds;
+            return new Bounds(center, Vector3.up * currentPlatformsCount);
         }
 
         public void platformOnPlace(GameObject platform)
